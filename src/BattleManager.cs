@@ -259,9 +259,9 @@ public class BattleManager : MonoBehaviour {
             guestStage = int.Parse(s_data[0]);
             guestIcon.setGuest(data);
 
-            // Extra rows beyond G.rows leave room for parked bubbles. The visited flags are only
-            // cleared for the first G.rows rows.
-            _visited = new bool[G.rows + 20, G.cols];
+            // Extra rows beyond GameConfig.rows leave room for parked bubbles. The visited flags are only
+            // cleared for the first GameConfig.rows rows.
+            _visited = new bool[GameConfig.rows + 20, GameConfig.cols];
             timeBeforeNewRoot = 5;
             _gameEnd = false;
         }
@@ -317,8 +317,8 @@ public class BattleManager : MonoBehaviour {
 	}
 
 	public void resetGrid () {
-		for (int row = G.rows - 1; row >= 0; row--) {
-			for (int col = 0; col < G.cols; col++) {
+		for (int row = GameConfig.rows - 1; row >= 0; row--) {
+			for (int col = 0; col < GameConfig.cols; col++) {
 				Bubble b = _grid.Get(row, col);
 				if (b != null) {
 					_grid.Remove(new Index(row, col));
@@ -343,10 +343,10 @@ public class BattleManager : MonoBehaviour {
 
         // Rows in the hex grid are sqrt(3)*radius apart, so this is the height of Levels.totalLine
         // rows.
-        G.startPosY = Mathf.Sqrt(3) * G.radius * Levels.totalLine;
+        GameConfig.startPosY = Mathf.Sqrt(3) * GameConfig.radius * Levels.totalLine;
 
         rect.height = 100;
-        rect.transform.localPosition = new Vector3(0, G.startPosY + G.radius - 100, 0);
+        rect.transform.localPosition = new Vector3(0, GameConfig.startPosY + GameConfig.radius - 100, 0);
         endLine.transform.localPosition = rect.transform.localPosition + new Vector3(0, 5, 0);
 
         // boundRect anchors the grid's top edge. Every index-to-position conversion depends on it,
@@ -354,9 +354,9 @@ public class BattleManager : MonoBehaviour {
         boundRect = new LBRect(-rect.width / 2, rect.transform.localPosition.y, rect.width, 0);
 
 
-        for (int row = 0; row < G.rows; row++)
+        for (int row = 0; row < GameConfig.rows; row++)
         {
-            for (int col = 0; col < G.cols; col++)
+            for (int col = 0; col < GameConfig.cols; col++)
             {
                 int charType = Levels.bubbls[row, col];
 
@@ -407,9 +407,9 @@ public class BattleManager : MonoBehaviour {
         shooter.gameObject.transform.localScale = new Vector3(1, 1, 1);
         isFire = true;
         isPark = false;
-        // Per-step velocity from the aim angle. At 90°, dx is 0 and dy is G.bubbleSpeed.
-        _dx = Mathf.Cos(shootingAngle * Mathf.Deg2Rad) * G.bubbleSpeed;
-        _dy = Mathf.Sin(shootingAngle * Mathf.Deg2Rad) * G.bubbleSpeed;
+        // Per-step velocity from the aim angle. At 90°, dx is 0 and dy is GameConfig.bubbleSpeed.
+        _dx = Mathf.Cos(shootingAngle * Mathf.Deg2Rad) * GameConfig.bubbleSpeed;
+        _dy = Mathf.Sin(shootingAngle * Mathf.Deg2Rad) * GameConfig.bubbleSpeed;
     }
 
     void shooterPosition() {
@@ -457,8 +457,8 @@ public class BattleManager : MonoBehaviour {
     }
 
 	public bool checkColl(Vector3 shooterPosition, float epsilon) {
-		for (int row = G.rows - 1; row >= 0; row--) {
-			for (int col = 0; col < G.cols; col++) {
+		for (int row = GameConfig.rows - 1; row >= 0; row--) {
+			for (int col = 0; col < GameConfig.cols; col++) {
 				Bubble b = _grid.Get(row, col);
 				if (b != null) {
 					Vector3 obstaclePosition = b.gameObject.transform.localPosition;
@@ -483,7 +483,7 @@ public class BattleManager : MonoBehaviour {
 		float distance = Mathf.Sqrt(dx * dx + dy * dy);
 		// Overlap test scaled by the epsilon. For example, radius 30 and epsilon 0.8 collide
 		// within 48 units.
-		float requiredMinDistance = 2 * G.radius * collisionEpsilon;
+		float requiredMinDistance = 2 * GameConfig.radius * collisionEpsilon;
 		return distance <= requiredMinDistance;
 	}
 
@@ -494,14 +494,14 @@ public class BattleManager : MonoBehaviour {
         
         // Side walls reflect the horizontal speed. The position is still returned unclamped for
         // this step.
-        if (newX > G.l) {
+        if (newX > GameConfig.LeftBound) {
             _dx *= -1;
             if (Vars.snd == 1)
             {
                 Singleton<AudioManager>.Instance.Play(Vars.sound.getSnd("snd_rebound"), 0.3f);
             }
         }
-        if (newX < G.r) {
+        if (newX < GameConfig.RightBound) {
             _dx *= -1;
             if (Vars.snd == 1)
             {
@@ -509,8 +509,8 @@ public class BattleManager : MonoBehaviour {
             }
         }
         // Reaching the ceiling clamps the position and flags a park on the next step.
-        if (newY > rect.transform.localPosition.y - G.radius * 2) {
-            newY = rect.transform.localPosition.y - G.radius * 2;
+        if (newY > rect.transform.localPosition.y - GameConfig.radius * 2) {
+            newY = rect.transform.localPosition.y - GameConfig.radius * 2;
             isPark = true;
         }
 
@@ -687,9 +687,9 @@ public class BattleManager : MonoBehaviour {
 
     void ClearVisitedList()
     {
-        for (int row = 0; row < G.rows; row++)
+        for (int row = 0; row < GameConfig.rows; row++)
         {
-            for (int col = 0; col < G.cols; col++)
+            for (int col = 0; col < GameConfig.cols; col++)
             {
                 _visited[row, col] = false;
             }
@@ -738,8 +738,8 @@ public class BattleManager : MonoBehaviour {
 
     bool IsIndexValid(Index index)
     {
-        if (index.row < 0 || index.row >= G.rows) return false;
-        if (index.col < 0 || index.col >= G.cols) return false;
+        if (index.row < 0 || index.row >= GameConfig.rows) return false;
+        if (index.col < 0 || index.col >= GameConfig.cols) return false;
 
         return true;
     }
@@ -750,9 +750,9 @@ public class BattleManager : MonoBehaviour {
         {
             Bubble b = _grid.Get(next);
 
-            // NONE never chains, so typeless shots only pop the cell they occupy when a chain of
+            // None never chains, so typeless shots only pop the cell they occupy when a chain of
             // three or more forms.
-            if (type != Bubble.Type.NONE && b.type == type)
+            if (type != Bubble.Type.None && b.type == type)
             {
                 return true;
             }
@@ -776,7 +776,7 @@ public class BattleManager : MonoBehaviour {
         List<Index> q = new List<Index>();
         ClearVisitedList();
 
-        for (int col = 0; col < G.cols; col++)
+        for (int col = 0; col < GameConfig.cols; col++)
         {
             if (_grid.Get(0, col) != null && !_grid.Get(0,col).isThorn)
             {
@@ -808,9 +808,9 @@ public class BattleManager : MonoBehaviour {
         // Recomputed during the scan as the last remaining bubble in row-major order, so it is the
         // lowest-drawn survivor used by WinOrLose and bubblArrangeCheck.
         lastBubble = null;
-        for (int row = 0; row < G.rows; row++)
+        for (int row = 0; row < GameConfig.rows; row++)
         {
-            for (int col = 0; col < G.cols; col++)
+            for (int col = 0; col < GameConfig.cols; col++)
             {
                 if (_grid.Get(row, col) != null && !_visited[row, col])
                 {
@@ -966,7 +966,7 @@ public class BattleManager : MonoBehaviour {
             string[] tempSplit = lastBubble.name.Split("_"[0]);
 
 
-            float endPos = Mathf.Sqrt(3) * G.radius * int.Parse(tempSplit[1]);
+            float endPos = Mathf.Sqrt(3) * GameConfig.radius * int.Parse(tempSplit[1]);
             endPos += 100 - 200;
 
             if (endPos < 0)
@@ -1198,7 +1198,7 @@ public class BattleManager : MonoBehaviour {
 			return;
 		}
         shootingAngle = Mathf.Atan2(y - pos.y, x - pos.x) * Mathf.Rad2Deg;
-		shootingAngle = Mathf.Clamp(shootingAngle, G.shootingMinAngle, 180 - G.shootingMinAngle);
+		shootingAngle = Mathf.Clamp(shootingAngle, GameConfig.shootingMinAngle, 180 - GameConfig.shootingMinAngle);
         // The cannon sprite rotates relative to vertical and is kept within ±70.5°.
         float rots = shootingAngle - 90;
 

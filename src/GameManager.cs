@@ -117,7 +117,7 @@ public class GameManager : MonoBehaviour {
 			Vars.clearStage = 28;
 			Vars.stage = 29;
 			Singleton<Levels>.Instance.Load();
-			G.startPosY = Mathf.Sqrt(3) * G.radius * Levels.totalLine;
+			GameConfig.startPosY = Mathf.Sqrt(3) * GameConfig.radius * Levels.totalLine;
 		}
 	}
 	
@@ -127,13 +127,13 @@ public class GameManager : MonoBehaviour {
 		resize(resizeObj);
 		repos(reposObj);
 		
-		G.startPosY = Mathf.Sqrt(3) * G.radius * Levels.totalLine;
+		GameConfig.startPosY = Mathf.Sqrt(3) * GameConfig.radius * Levels.totalLine;
 		winImg.SetActive(false);
 		exitPanel.transform.localPosition = new Vector3(-3000,0,0);
 		notEnoughPanel.transform.localPosition = new Vector3(-2000,0,0);
 		
 		_grid = GetComponent<BubbleGrid>();
-		_visited = new bool[G.rows + 20, G.cols];
+		_visited = new bool[GameConfig.rows + 20, GameConfig.cols];
 
 		shooter.GetRandomColor();
 
@@ -160,15 +160,15 @@ public class GameManager : MonoBehaviour {
 	private void makeLevel()
 	{
 		rect.height = 100;
-		rect.transform.localPosition = new Vector3(0, G.startPosY + G.radius,0);
+		rect.transform.localPosition = new Vector3(0, GameConfig.startPosY + GameConfig.radius,0);
 		
 		endLine.transform.localPosition = rect.transform.localPosition + new Vector3(0,5,0);
 
 		boundRect = new LBRect(-rect.width / 2, rect.transform.localPosition.y, rect.width, 0);
 
-		for (int i = 0; i < G.rows; i++)
+		for (int i = 0; i < GameConfig.rows; i++)
 		{
-			for (int j = 0; j < G.cols; j++)
+			for (int j = 0; j < GameConfig.cols; j++)
 			{
 				int val = Levels.bubbls[i,j];
 
@@ -251,9 +251,9 @@ public class GameManager : MonoBehaviour {
 		isFire = true;
 		isPark = false;
 		// The angle is in degrees and 0.0174532925 is pi/180. For example, at 90 degrees the shot
-		// has _dx = 0 and _dy = G.bubbleSpeed, moving straight up by that amount each FixedUpdate.
-		_dx = Mathf.Cos(_shootingAngle * 0.0174532925f) * G.bubbleSpeed;
-		_dy = Mathf.Sin(_shootingAngle * 0.0174532925f) * G.bubbleSpeed;
+		// has _dx = 0 and _dy = GameConfig.bubbleSpeed, moving straight up by that amount each FixedUpdate.
+		_dx = Mathf.Cos(_shootingAngle * 0.0174532925f) * GameConfig.bubbleSpeed;
+		_dy = Mathf.Sin(_shootingAngle * 0.0174532925f) * GameConfig.bubbleSpeed;
 		gameUI.itemEnabled = false;
 		// Item use is locked until resetShooter sets itemEnabled again once the shot has fully
 		// resolved.
@@ -316,9 +316,9 @@ public class GameManager : MonoBehaviour {
 	{
 		// Scans from the bottom row up and stops at the first bubble within reach. collisionBubble
 		// is left pointing at that bubble for parkBubble to use.
-		for (int i = G.rows - 1; i >= 0; --i)
+		for (int i = GameConfig.rows - 1; i >= 0; --i)
 		{
-			for (int j = 0; j < G.cols; ++j)
+			for (int j = 0; j < GameConfig.cols; ++j)
 			{
 				Bubble bubble = _grid.Get(i, j);
 				if (bubble == null)
@@ -382,13 +382,13 @@ public class GameManager : MonoBehaviour {
 		float dy = pos1.y - pos2.y;
 		float calculatedDistance = Mathf.Sqrt(dx * dx + dy * dy);
 
-		float maxDistance = 2 * G.radius * collisionEpsilon;
+		float maxDistance = 2 * GameConfig.radius * collisionEpsilon;
 		return calculatedDistance <= maxDistance;
 	}
 	
 	/// <summary>
-	/// Moves the shot one step and reflects it off the side walls. The wall test is G.l on the
-	/// high-x side and G.r on the low-x side, as the code compares them. On reaching the ceiling (2
+	/// Moves the shot one step and reflects it off the side walls. The wall test is GameConfig.LeftBound on the
+	/// high-x side and GameConfig.RightBound on the low-x side, as the code compares them. On reaching the ceiling (2
 	/// radii below the rect's top) the shot is clamped there and flagged to park.
 	/// </summary>
 	private Vector3 getShooterPosition()
@@ -396,21 +396,21 @@ public class GameManager : MonoBehaviour {
 		float left = shooter.transform.localPosition.x + _dx;
 		float top = shooter.transform.localPosition.y + _dy;
 		
-		if (left > G.l)
+		if (left > GameConfig.LeftBound)
 		{
 			_dx *= -1;
 			if(Vars.snd == 1)
 				Singleton<AudioManager>.Instance.Play(Vars.sound.getSnd("snd_rebound"), 0.3f);
 		}
-		if (left < G.r)
+		if (left < GameConfig.RightBound)
 		{
 			_dx *= -1;
 			if(Vars.snd == 1)
 				Singleton<AudioManager>.Instance.Play(Vars.sound.getSnd("snd_rebound"), 0.3f);
 		}
-		if (top > rect.transform.localPosition.y - G.radius * 2)
+		if (top > rect.transform.localPosition.y - GameConfig.radius * 2)
 		{
-			top = rect.transform.localPosition.y - G.radius * 2;
+			top = rect.transform.localPosition.y - GameConfig.radius * 2;
 			isPark = true;
 		}
 
@@ -647,7 +647,7 @@ public class GameManager : MonoBehaviour {
 			shootCount = 0;
 			// In modes without a limit (limitTyep 0), every limitCount shots the ceiling drops by
 			// one row height, sqrt(3)*radius, and all the bubble positions are recalculated.
-			rect.transform.localPosition -= new Vector3(0,Mathf.Sqrt(3) * G.radius,0);
+			rect.transform.localPosition -= new Vector3(0,Mathf.Sqrt(3) * GameConfig.radius,0);
 		
 			endLine.transform.localPosition = rect.transform.localPosition + new Vector3(0,5,0);
 			boundRect = new LBRect(-rect.width / 2, rect.transform.localPosition.y, rect.width, 0);
@@ -706,7 +706,7 @@ public class GameManager : MonoBehaviour {
 			string[] parse = lastBubble.name.Split('_');
 			// Works out the ceiling height that brings the lowest row into view, at 100 units
 			// above it. The ceiling only moves down, never up. The return value is always false.
-			float startY = Mathf.Sqrt(3) * G.radius * int.Parse(parse[1]) + 100;
+			float startY = Mathf.Sqrt(3) * GameConfig.radius * int.Parse(parse[1]) + 100;
 
 			if(startY < 0)
 			{
@@ -729,9 +729,9 @@ public class GameManager : MonoBehaviour {
 
 	void checkBubbleBombCount()
 	{
-		for (int i = G.rows - 1; i >= 0; --i)
+		for (int i = GameConfig.rows - 1; i >= 0; --i)
 		{
-			for (int j = 0; j < G.cols; ++j)
+			for (int j = 0; j < GameConfig.cols; ++j)
 			{
 				Bubble bubble = _grid.Get(i, j);
 				if (bubble == null)
@@ -785,9 +785,9 @@ public class GameManager : MonoBehaviour {
 	{
 		List<Index> chains = new List<Index>();
 
-		for (int i = G.rows - 1; i >= 0; --i)
+		for (int i = GameConfig.rows - 1; i >= 0; --i)
 		{
-			for (int j = 0; j < G.cols; ++j)
+			for (int j = 0; j < GameConfig.cols; ++j)
 			{
 				Bubble bubble = _grid.Get(i, j);
 				if (bubble == null)
@@ -817,9 +817,9 @@ public class GameManager : MonoBehaviour {
 	{
 		List<Index> chains = new List<Index>();
 
-		for (int i = G.rows - 1; i >= 0; --i)
+		for (int i = GameConfig.rows - 1; i >= 0; --i)
 		{
-			for (int j = 0; j < G.cols; ++j)
+			for (int j = 0; j < GameConfig.cols; ++j)
 			{
 				Bubble bubble = _grid.Get(i, j);
 				if (bubble == null)
@@ -841,9 +841,9 @@ public class GameManager : MonoBehaviour {
 	#region ChainRemoval
 	private void ClearVisitedList()
 	{
-		for (int i = 0; i < G.rows; ++i)
+		for (int i = 0; i < GameConfig.rows; ++i)
 		{
-			for (int j = 0; j < G.cols; ++j)
+			for (int j = 0; j < GameConfig.cols; ++j)
 			{
 				_visited[i, j] = false;
 			}
@@ -887,7 +887,7 @@ public class GameManager : MonoBehaviour {
 
 	private bool IsIndexValid(Index index)
 	{
-		return index.row >= 0 && index.row < G.rows && index.col >= 0 && index.col < G.cols;
+		return index.row >= 0 && index.row < GameConfig.rows && index.col >= 0 && index.col < GameConfig.cols;
 	}
 
 	private bool InNewChain(Index next, Bubble.Type type)
@@ -921,7 +921,7 @@ public class GameManager : MonoBehaviour {
 
 		ClearVisitedList();
 
-		for (int j = 0; j < G.cols; ++j)
+		for (int j = 0; j < GameConfig.cols; ++j)
 		{
 			if (_grid.Get(0, j) != null && !_grid.Get(0,j).isThorn)
 			{
@@ -946,9 +946,9 @@ public class GameManager : MonoBehaviour {
 		}
 		List<Index> unlinked = new List<Index>();
 		lastBubble = null;
-		for (int i = 0; i < G.rows; ++i)
+		for (int i = 0; i < GameConfig.rows; ++i)
 		{
-			for (int j = 0; j < G.cols; ++j)
+			for (int j = 0; j < GameConfig.cols; ++j)
 			{
 				if (_grid.Get(i, j) != null && !_visited[i, j])
 				{
@@ -1198,7 +1198,7 @@ public class GameManager : MonoBehaviour {
 			{
 				yield return new WaitForSeconds(0.1f);
 	
-				for (int j = 0; j < G.cols; ++j)
+				for (int j = 0; j < GameConfig.cols; ++j)
 				{
 					Bubble other = _grid.Get(i, j);
 					if(other != null)
@@ -1424,7 +1424,7 @@ public class GameManager : MonoBehaviour {
 					{
 						yield return new WaitForSeconds(0.05f);
 	
-						for (int j = 0; j < G.cols; ++j)
+						for (int j = 0; j < GameConfig.cols; ++j)
 						{
 							Bubble other = _grid.Get(i, j);
 							if(other != null)
@@ -1742,7 +1742,7 @@ public class GameManager : MonoBehaviour {
 		if (_h >= pos.y + 100)
 		{
 			_shootingAngle = Mathf.Atan2(_h - pos.y, _w - pos.x) * Mathf.Rad2Deg;
-			_shootingAngle = Mathf.Clamp(_shootingAngle, 0 + G.shootingMinAngle, 180 - G.shootingMinAngle);
+			_shootingAngle = Mathf.Clamp(_shootingAngle, 0 + GameConfig.shootingMinAngle, 180 - GameConfig.shootingMinAngle);
 			// The cannon sprite takes an angle relative to straight up, so 90 is subtracted, and
 			// the result is held to plus or minus 70.5 degrees.
 			float __shootingAngle = _shootingAngle - 90;

@@ -34,7 +34,7 @@ public class LastBubbleEffect : MonoBehaviour {
 		_trans.MoveBy (_velocity * Time.deltaTime + 0.5f * _gravity * Time.deltaTime * Time.deltaTime);
 		_velocity += _gravity * Time.deltaTime;
 
-		if(_trans.localPosition.x > G.l || _trans.localPosition.x < G.r)
+		if(_trans.localPosition.x > GameConfig.LeftBound || _trans.localPosition.x < GameConfig.RightBound)
 		{
 			_velocity.x *= -1;
 		}

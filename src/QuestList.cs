@@ -139,8 +139,8 @@ public class QuestList : MonoBehaviour {
 
 		// The reward type decides which saved counter grows by count.
 		if(rewardTyep.Contains("gold")) {
-			Vars.myGold += count;
-			PlayerPrefs.SetInt("myGold",Vars.myGold);
+			Vars.myRuby += count;
+			PlayerPrefs.SetInt("myRuby",Vars.myRuby);
 			}
 		if(rewardTyep.Contains("guide")) {
 			Vars.myItem_0 += count;

@@ -1,0 +1,147 @@
+// The start: registers the scene builders, loads the first scene and runs frames while it reads
+// commands from standard input, one a line (see README). At the end of input it exits.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+namespace Host {
+public static class Program {
+	public static void Main (string[] args) {
+		if (args.Length > 0) PlayerPrefs.path = args[0];
+		Scenes.Register();
+		Application.LoadLevel(Scenes.First);
+		Engine.Run(0.1f);
+		string line;
+		while ((line = Console.ReadLine()) != null) {
+			string[] a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (a.Length == 0 || a[0].StartsWith("#")) continue;
+			Console.WriteLine("> " + line.Trim());
+			try {
+				Command(a);
+			} catch (Exception e) {
+				Console.WriteLine("error: " + e.Message);
+			}
+			Engine.Run(0.1f);
+		}
+	}
+
+	static float F (string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	public static void Command (string[] a) {
+		switch (a[0]) {
+		case "touch": Touch(F(a[1]), F(a[2])); break;
+		case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
+		case "click": Click(a[1], a[2], a.Length > 3 ? a[3] : null); break;
+		case "wait": Engine.Run(F(a[1])); break;
+		case "agree":
+			GameObject agreed = GameObject.Find("AgreedObject");
+			agreed.SendMessage("agreedPersonSuccess", "Y");
+			agreed.SendMessage("agreedUseSuccess", "Y");
+			break;
+		case "peer": Peer(a); break;
+		case "show": Show(a.Length > 1 && a[1] == "all"); break;
+		default: Console.WriteLine("unknown command: " + a[0]); break;
+		}
+	}
+
+	// Press, hold a frame, release; NGUI's press and release reach the drag area under the finger.
+	static void Touch (float x, float y) {
+		var targets = Scenes.PressTargets.Where(t => OnScreen(t.area.transform)).ToList();
+		Input.SetMouse(x, y, true);
+		foreach (var t in targets) t.target.SendMessage(t.press);
+		Engine.Step();
+		Engine.Step();
+		Input.SetMouse(x, y, false);
+		foreach (var t in targets) t.target.SendMessage(t.release);
+		Engine.Step();
+	}
+
+	// What NGUI's button message delivers: FUNCTION to OBJECT, with the button's GameObject when named.
+	static void Click (string obj, string fn, string button) {
+		GameObject target = FindAny(obj, null);
+		if (target == null) { Console.WriteLine("no object " + obj); return; }
+		if (button == null) { target.SendMessage(fn); return; }
+		GameObject btn = FindAny(button, target) ?? FindAny(button, null);
+		bool made = btn == null;
+		if (made) {
+			btn = new GameObject(button);
+			btn.AddComponent<Animation>().AddClip("BtnAnim", 0.3f);
+		}
+		target.SendMessage(fn, btn);
+		if (made) UnityEngine.Object.Destroy(btn);
+	}
+
+	static IEnumerable<Transform> All (Transform t) {
+		yield return t;
+		foreach (Transform c in t) foreach (Transform d in All(c)) yield return d;
+	}
+
+	static Transform Root (Transform t) {
+		while (t.parent != null) t = t.parent;
+		return t;
+	}
+
+	// Every object of the scene, inactive ones too, found from the roots of the active ones.
+	static IEnumerable<Transform> Everything () {
+		return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Select(Root).Distinct().SelectMany(All);
+	}
+
+	// By name, under `under` when given (its children first), else anywhere; active ones first.
+	static GameObject FindAny (string name, GameObject under) {
+		IEnumerable<Transform> all = under != null ? All(under.transform) : Everything();
+		return all.Where(t => t.name == name).OrderBy(t => Active(t) ? 0 : 1).Select(t => t.gameObject).FirstOrDefault();
+	}
+
+	static bool Active (Transform t) {
+		for (; t != null; t = t.parent) if (!t.gameObject.activeSelf) return false;
+		return true;
+	}
+
+	// Inside the 768 x 1280 screen the UI is laid out for (widened by Vars.screenWid).
+	static bool OnScreen (Transform t) {
+		Vector3 p = t.position;
+		return Active(t) && Math.Abs(p.x) <= 400 * Math.Max(1f, Vars.screenWid) && Math.Abs(p.y) <= 660;
+	}
+
+	static void Peer (string[] a) {
+		GooglePlayRTM rtm = SA_Singleton<GooglePlayRTM>.instance;
+		switch (a[1]) {
+		case "status":
+			GP_RTM_RoomStatus s = a[2] == "searching" ? GP_RTM_RoomStatus.ROOM_STATUS_AUTO_MATCHING
+				: a[2] == "connecting" ? GP_RTM_RoomStatus.ROOM_STATUS_CONNECTING : GP_RTM_RoomStatus.ROOM_STATUS_ACTIVE;
+			rtm.RemoteRoomStatus(s);
+			break;
+		case "send": rtm.RemoteSend(string.Join(" ", a.Skip(2))); break;
+		case "left": rtm.RemotePeerLeft(); break;
+		case "disconnect": rtm.RemotePeersDisconnected(); break;
+		case "invite": rtm.RemoteInvite(a[2], string.Join(" ", a.Skip(3))); break;
+		case "score":
+			SA_Singleton<GooglePlayManager>.instance.RemoteSubmitScore(a[2], a[3], a[4], long.Parse(a[5]));
+			break;
+		case "sent":
+			foreach (string m in rtm.sent) Console.WriteLine("  sent " + m);
+			rtm.sent.Clear();
+			break;
+		}
+	}
+
+	// The loaded scene, the labels and sprites on screen (every active one with "all"), and the values a player sees.
+	static void Show (bool all) {
+		Console.WriteLine("scene " + Application.loadedLevelName);
+		Func<UIWidget, bool> seen = w => w.enabled && w.alpha > 0 && (all ? Active(w.transform) : OnScreen(w.transform));
+		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => seen(l) && !string.IsNullOrEmpty(l.text)))
+			Console.WriteLine("  label " + l.name + ": " + l.text.Replace("\n", "\\n"));
+		string sprites = string.Join(" ", UnityEngine.Object.FindObjectsOfType(typeof(UISprite)).Cast<UISprite>()
+			.Where(s => seen(s) && !string.IsNullOrEmpty(s.spriteName)).Select(s => s.name + "=" + s.spriteName));
+		Console.WriteLine("  sprites " + sprites);
+		Console.WriteLine("  ruby " + Vars.myRuby + " heart " + Vars.myHeart + "/" + Vars.maxHeart + " skull " + Vars.mySkull
+			+ " items " + Vars.myItem_0 + "," + Vars.myItem_1 + "," + Vars.myItem_2 + "," + Vars.myItem_3 + " bombLevel " + Vars.bombLevel);
+		Console.WriteLine("  stage " + Vars.stage + " clearStage " + Vars.clearStage + " totalStar " + Vars.totalStar
+			+ " win " + Vars.win + " lose " + Vars.lose + " point " + Vars.point + " country " + Vars.countryCode
+			+ " language " + (Vars.fontManager != null ? Vars.fontManager.languageCode : "-")
+			+ (Application.quitRequested ? " quit" : "") + (Application.openedURLs.Count > 0 ? " opened " + string.Join(" ", Application.openedURLs) : ""));
+	}
+}
+}

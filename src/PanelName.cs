@@ -1,0 +1,11 @@
+public enum PanelName
+{
+	Map,
+	Roulette,
+	Bomb,
+	Shop,
+	Collection,
+	Info,
+	Stage,
+	Reward
+}
