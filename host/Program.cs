@@ -105,6 +105,11 @@ public static class Program {
 		return Active(t) && Math.Abs(p.x) <= 400 * Math.Max(1f, Vars.screenWid) && Math.Abs(p.y) <= 660;
 	}
 
+	static string Path (Component c) {
+		Transform p = c.transform.parent;
+		return (p != null ? p.name + "/" : "") + c.name;
+	}
+
 	static void Peer (string[] a) {
 		GooglePlayRTM rtm = SA_Singleton<GooglePlayRTM>.instance;
 		switch (a[1]) {
@@ -132,10 +137,16 @@ public static class Program {
 		Console.WriteLine("scene " + Application.loadedLevelName);
 		Func<UIWidget, bool> seen = w => w.enabled && w.alpha > 0 && (all ? Active(w.transform) : OnScreen(w.transform));
 		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => seen(l) && !string.IsNullOrEmpty(l.text)))
-			Console.WriteLine("  label " + l.name + ": " + l.text.Replace("\n", "\\n"));
-		string sprites = string.Join(" ", UnityEngine.Object.FindObjectsOfType(typeof(UISprite)).Cast<UISprite>()
-			.Where(s => seen(s) && !string.IsNullOrEmpty(s.spriteName)).Select(s => s.name + "=" + s.spriteName));
-		Console.WriteLine("  sprites " + sprites);
+			Console.WriteLine("  label " + Path(l) + ": " + l.text.Replace("\n", "\\n"));
+		List<UISprite> sprites = UnityEngine.Object.FindObjectsOfType(typeof(UISprite)).Cast<UISprite>().Where(s => seen(s) && !string.IsNullOrEmpty(s.spriteName)).ToList();
+		Console.WriteLine("  sprites " + string.Join(" ", sprites.Where(s => !s.name.StartsWith("bubble_")).Select(s => Path(s) + "=" + s.spriteName)));
+		// The parked bubbles ("bubble_ROW_COL") of each board, a line a row, as COL=sprite.
+		foreach (var board in sprites.Where(s => s.name.StartsWith("bubble_")).GroupBy(s => s.transform.parent.name)) {
+			Console.WriteLine("  board " + board.Key);
+			foreach (var row in board.GroupBy(s => int.Parse(s.name.Split('_')[1])).OrderBy(r => r.Key))
+				Console.WriteLine("    row " + row.Key + ": " + string.Join(" ", row.OrderBy(s => int.Parse(s.name.Split('_')[2]))
+					.Select(s => s.name.Split('_')[2] + "=" + s.spriteName.Replace("bubble_", ""))));
+		}
 		Console.WriteLine("  ruby " + Vars.myRuby + " heart " + Vars.myHeart + "/" + Vars.maxHeart + " skull " + Vars.mySkull
 			+ " items " + Vars.myItem_0 + "," + Vars.myItem_1 + "," + Vars.myItem_2 + "," + Vars.myItem_3 + " bombLevel " + Vars.bombLevel);
 		Console.WriteLine("  stage " + Vars.stage + " clearStage " + Vars.clearStage + " totalStar " + Vars.totalStar

@@ -9,7 +9,7 @@ namespace Host {
 // The position an "In" clip ends at and an "Out" clip leaves for, as the panels' animation curves move them.
 public class Slide : MonoBehaviour {
 	void slideIn () { transform.localPosition = new Vector3(0, 0, 0); }
-	void slideOut () { transform.localPosition = new Vector3(0, -3000, 0); }
+	void slideOut () { transform.localPosition = new Vector3(10000, 0, 0); }
 }
 
 public static class Scenes {
@@ -18,7 +18,7 @@ public static class Scenes {
 	// NGUI's press and release on a scene's drag area (the map), while the area is on screen.
 	public static readonly List<(GameObject target, GameObject area, string press, string release)> PressTargets = new List<(GameObject, GameObject, string, string)>();
 
-	static GameObject bubble, pop, fx, bomb, bug, star, stageBtn, btnsBg, friendIcon, friendPanel, quest, reward, rankRow;
+	static GameObject bubble, pop, fx, bomb, bug, star, stageBtn, btnsBg, friendIcon, friendPanel, quest, reward;
 
 	public static void Register () {
 		Application.RegisterScene(First, StartScene);
@@ -65,8 +65,8 @@ public static class Scenes {
 	}
 
 	// A menu panel: the script, its inner "Panel" and the slide clips whose end calls downMotionEnd.
-	static T Panel<T> (string name, GameObject parent = null) where T : Component {
-		GameObject go = Obj(parent, name);
+	static T Panel<T> (string name) where T : Component {
+		GameObject go = Obj(null, name);
 		Obj(go, "Panel");
 		Slides(go, "PanelUp", "PanelDown", "downMotionEnd");
 		return go.AddComponent<T>();
@@ -80,17 +80,17 @@ public static class Scenes {
 	}
 
 	// ---- prefabs ----
-	static void MakeBubble (GameObject r, GameObject ice, GameObject iceBreak, GameObject thunder, GameObject slime) {
+	// A bubble (the prefab, the shooter and the next one): its sprite, fill and countdown, and the effect prefabs it adds.
+	static void MakeBubble (GameObject r) {
 		Bubble b = r.AddComponent<Bubble>();
 		b.img = r.AddComponent<UISprite>();
 		b.fill = Sprite(r, "fill");
 		b.fill.enabled = false;
 		b.bombTxt = Label(r, "bombTxt");
 		b.bombTxt.enabled = false;
-		b.iceEffect = ice; b.iceBreak = iceBreak; b.thunderEff = thunder; b.slimeAni = slime;
+		b.iceEffect = parts[0]; b.iceBreak = parts[1]; b.thunderEff = parts[2]; b.slimeAni = parts[3];
 		Clips(r, "blingAnim", "blingAnim2", "BombTimeAnim");
 	}
-	static GameObject bubbleParts;
 	static GameObject[] parts;
 
 	static GameObject Effect (string name) {
@@ -109,7 +109,7 @@ public static class Scenes {
 			Prefab.Make("thunderEffect", r => { r.AddComponent<UITexture>(); r.AddComponent<Eff_ThunderBall>(); }),
 			Prefab.Make("slimeAni", r => { r.AddComponent<UISprite>(); r.AddComponent<SlimeAni>(); }),
 		};
-		bubble = Prefab.Make("bubble", r => MakeBubble(r, parts[0], parts[1], parts[2], parts[3]));
+		bubble = Prefab.Make("bubble", r => MakeBubble(r));
 		pop = Effect("popEffect");
 		fx = Effect("boomEffect");
 		bomb = Prefab.Make("bombEffect", r => {
@@ -171,7 +171,11 @@ public static class Scenes {
 			Obj(r, "getBtn").AddComponent<UIButtonMessage>().functionName = "getItem";
 			Sprite(r, "img"); Label(r, "count"); Label(r, "title"); Label(r, "script");
 		});
-		rankRow = Prefab.Make("rankRow", r => {
+		Resources.RegisterPrefab("Panel_Invite", Prefab.Make("Panel_Invite", r => {
+			r.AddComponent<Panel_Invite>();
+			Sprite(r, "popup", "window_invite");
+		}));
+		Resources.RegisterPrefab("BattleRankList", Prefab.Make("BattleRankList", r => {
 			BattleRankList b = r.AddComponent<BattleRankList>();
 			b.highRankBg = Comp<UITexture>(r, "highRankBg");
 			b.icon = Comp<UITexture>(r, "icon");
@@ -181,7 +185,7 @@ public static class Scenes {
 			b.rankTxt = Label(r, "rankTxt");
 			b.nameTxt = Label(r, "nameTxt");
 			b.pointTxt = Label(r, "pointTxt");
-		});
+		}));
 		Resources.RegisterPrefab("soundSource", Prefab.Make("soundSource", r => r.AddComponent<SoundSource>()));
 	}
 
@@ -213,12 +217,12 @@ public static class Scenes {
 		Obj(go, "frame");
 		s.rubyPanel = Obj(go, "rubyPanel"); s.heartPanel = Obj(go, "heartPanel");
 		s.itemPanel = Obj(go, "itemPanel"); s.skullPanel = Obj(go, "skullPanel");
-		s.loadingPanel = Obj(go, "loading", 0, -5000);
+		s.loadingPanel = Obj(go, "loading", 0, -5000); s.loadingPanel.AddComponent<Panel_Loading>();
 		s.completePanel = Obj(go, "completePanel");
 		s.completePopup = Popup(s.completePanel);
 		s.failedPanel = Obj(go, "failedPanel");
 		s.failedPopup = Popup(s.failedPanel);
-		s.btns = Sprites(go, "tab_", 4);
+		s.btns = Enumerable.Range(1, 4).Select(i => Sprite(go, "btn_" + i)).ToArray();
 		s.btnIcons = Sprites(go, "tabIcon_", 7);
 		s.resize = None; s.repos = None;
 		s.labels = new[] { Label(s.heartPanel, "refill"), Label(s.heartPanel, "max"), Label(s.completePopup, "complete"),
@@ -268,10 +272,10 @@ public static class Scenes {
 		rect.width = (int)(GameConfig.cols * GameConfig.radius * 2);
 		Obj(board, "endLine");
 		GameObject s = Obj(bubbles, "shooter", 0, shooterY);
-		MakeBubble(s, parts[0], parts[1], parts[2], parts[3]);
+		MakeBubble(s);
 		shooter = s.GetComponent<Bubble>();
 		GameObject n = Obj(bubbles, "next", -120, shooterY - 55);
-		MakeBubble(n, parts[0], parts[1], parts[2], parts[3]);
+		MakeBubble(n);
 		next = n.GetComponent<Bubble>();
 		cannon = Comp<CannonScript>(board, "cannon");
 		cannon.transform.localPosition = new Vector3(0, shooterY, 0);
@@ -520,8 +524,7 @@ public static class Scenes {
 		b.loading = Sprite(null, "loading", "loading").gameObject;
 
 		b.rankingPanel = Slides(Obj(null, "Panel_Ranking"), "PanelUp", "PanelDown");
-		Obj(b.rankingPanel, "grid").AddComponent<UIGrid>().cellHeight = 110;
-		Ranking(b.rankingPanel, rankRow);
+		Obj(b.rankingPanel, "Grid").AddComponent<UIGrid>().cellHeight = 110;
 
 		Panel_BattleGameEnd e = Comp<Panel_BattleGameEnd>(null, "Panel_BattleGameEnd");
 		GameObject eg = e.gameObject;

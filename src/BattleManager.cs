@@ -118,6 +118,7 @@ public class BattleManager : MonoBehaviour {
         _grid = GetComponent<BubbleGrid>();
 
         myIcon.setMyIcon();
+        cannon.isBattle();
         guestIcon.gameObject.SetActive(false);
         guestPanel.gameObject.SetActive(false);
 

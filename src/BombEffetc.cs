@@ -28,6 +28,7 @@ public class BombEffetc : MonoBehaviour {
 
             texture.enabled = false;
 
+            GameObject.Find("GameManager").SendMessage("gameEnd_boomMotionEnd", SendMessageOptions.DontRequireReceiver);
             Destroy(gameObject);
 
             return;

@@ -18,7 +18,7 @@ public class Panel_Bomb : MonoBehaviour
 	/// Cost label y positions, one per bomb row. setBombImg moves the label to the row of the last
 	/// unlocked bomb.
 	/// </summary>
-	int[] posy = new int[]{215,70,-75,-220,-365};
+	int[] posy = new int[]{215,70,-75,-220,-365,-510};
 
 	public GameObject[] resize;
 	

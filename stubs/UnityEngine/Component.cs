@@ -76,10 +76,7 @@ namespace UnityEngine
 			foreach (string e in c.events) gameObject.SendMessage(e);
 		}
 	}
-}
 
-namespace UnityEngine
-{
 	// Silent: it only keeps what the game sets.
 	public class AudioSource : Behaviour
 	{

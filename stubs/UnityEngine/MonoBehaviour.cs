@@ -14,8 +14,6 @@ namespace UnityEngine
 
 		public void CancelInvoke() { Engine.timers.RemoveAll(t => t.owner == this); }
 
-		public void CancelInvoke(string methodName) { Engine.timers.RemoveAll(t => t.owner == this && t.method == methodName); }
-
 		// Runs the routine at once up to its first yield; a coroutine stops when its object is deactivated or destroyed.
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -23,8 +23,7 @@ namespace UnityEngine
 						string[] p = line.Split('\t');
 						if (p.Length != 3) continue;
 						string v = Unescape(p[2]);
-						values[Unescape(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-							: p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+						values[Unescape(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
 					}
 				return values;
 			}
@@ -49,38 +48,29 @@ namespace UnityEngine
 		static void Set(string key, object value)
 		{
 			Values[key] = value;
-			Save();
+			Write();
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-			Save();
-		}
-
 		public static void DeleteAll()
 		{
 			Values.Clear();
-			Save();
+			Write();
 		}
 
-		public static void Save()
+		static void Write()
 		{
 			var b = new StringBuilder();
 			foreach (var e in Values) {
-				string kind = e.Value is int ? "i" : e.Value is float ? "f" : "s";
-				string v = e.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(e.Value, CultureInfo.InvariantCulture);
-				b.Append(kind).Append('\t').Append(Escape(e.Key)).Append('\t').Append(Escape(v)).Append('\n');
+				string v = Convert.ToString(e.Value, CultureInfo.InvariantCulture);
+				b.Append(e.Value is int ? "i" : "s").Append('\t').Append(Escape(e.Key)).Append('\t').Append(Escape(v)).Append('\n');
 			}
 			string dir = Path.GetDirectoryName(Path.GetFullPath(file));
 			Directory.CreateDirectory(dir);
