@@ -47,8 +47,9 @@ public static class Program {
 	}
 
 	// Press, hold a frame, release; NGUI's press and release reach the drag area under the finger.
+	// The area spans the map's whole height as it scrolls, so only x tells whether its panel is in.
 	static void Touch (float x, float y) {
-		var targets = Scenes.PressTargets.Where(t => OnScreen(t.area.transform)).ToList();
+		var targets = Scenes.PressTargets.Where(t => Active(t.area.transform) && Math.Abs(t.area.transform.position.x) <= 400 * Math.Max(1f, Vars.screenWid)).ToList();
 		Input.SetMouse(x, y, true);
 		foreach (var t in targets) t.target.SendMessage(t.press);
 		Engine.Step();

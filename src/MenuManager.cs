@@ -440,8 +440,8 @@ public class MenuManager : MonoBehaviour
 
 	/// <summary>
 	/// Grants one heart for each full chargeTime that has passed, up to maxHeart per call.
-	/// lastHeartChargeTime moves forward by whole periods so any leftover time carries over. At the
-	/// cap it is reset to zero, which marks the clock as idle.
+	/// lastHeartChargeTime moves forward by whole periods so any leftover time carries over. Charging
+	/// stops at the cap (hearts already above it are kept), and the clock is reset to zero, which marks it idle.
 	/// </summary>
 	public void getChargeHeartCount ()
 	{
@@ -455,7 +455,7 @@ public class MenuManager : MonoBehaviour
 
 		Vars.myHeart += count;
 		if (Vars.myHeart >= Vars.maxHeart) {
-			Vars.myHeart = Vars.maxHeart;
+			Vars.myHeart = Mathf.Max(Vars.maxHeart, Vars.myHeart - count);
 			Vars.lastHeartChargeTime = 0;
 		}
 		PlayerPrefs.SetInt ("myHeart", Vars.myHeart);

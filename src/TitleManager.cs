@@ -45,7 +45,6 @@ public class TitleManager : MonoBehaviour {
 	}
 
 	void googleLogin() {
-		signComplete();
 		if( GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED ){
 			signComplete();
 		}else{
