@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The level of Vars.stage, read from Resources/Levels.txt. Each level there is a header line
 /// "#stage mode limit mission star1 star2 star3" and then one line a row, one character a cell:
-/// '.' empty, '1'-'8' colours, 'A'-'H' iced colours (101-108), 'a'-'h' colours with a 15-shot
-/// bomb countdown (1151-1158), and the specials in specialChars: skull, Null, thunder, random,
+/// '.' empty, '1'-'8' colours, 'A'-'H' iced colours (101-108), 'a'-'h' colours with a 20-shot
+/// bomb countdown (1201-1208), and the specials in specialChars: skull, Null, thunder, random,
 /// ladybug, rock, slime, slime sub and the thorns L, ML, R, MR.
 /// </summary>
 public class Levels : MonoBehaviour
@@ -70,7 +70,7 @@ public class Levels : MonoBehaviour
 		}
 		if (c >= 'a' && c <= 'h')
 		{
-			return 1151 + c - 'a';
+			return 1201 + c - 'a';
 		}
 		int n = specialChars.IndexOf(c);
 		return n < 0 ? 0 : specialValues[n];

@@ -202,7 +202,8 @@ public class MenuTests
 		World.Do("peer score LEADERBOARD_ID_STAGE p000120 Ann 120", "peer score LEADERBOARD_ID_STAGE p000121 Ben 120",
 			"peer score LEADERBOARD_ID_STAGE p000122 Cy 131");
 		Vars.clearStage = 3;
-		Singleton<GPGS>.Instance.viewRanking = 1;
+		// The stage board as the game loads it at sign-in, now holding the other devices' scores.
+		SA_Singleton<GooglePlayManager>.instance.LoadLeaderBoard("LEADERBOARD_ID_STAGE");
 		World.Load("Main");
 		GameObject icon = GameObject.Find("Friend_120");
 		Assert.NotNull(GameObject.Find("Friend_131"));

@@ -211,24 +211,33 @@ public class ServiceTests
 	{
 		World.Load("Title");
 		GooglePlayManager gp = GooglePlayManager.instance;
-		long score = StageScore();
-		int steps = gp.GetAchievement("ACHIEVEMENT_ID_14")?.currentSteps ?? 0;
-		PlayerPrefs.SetString("getStar", ",3,2,");
-		PlayerPrefs.SetInt("GetTotalStar", 0);
-		Vars.clearStage = 99;
-		World.Load("Main");
-		Assert.Equal(Math.Max(score, 99), StageScore());
-		Assert.Equal(steps + 5, gp.GetAchievement("ACHIEVEMENT_ID_14").currentSteps);
-		Assert.True(gp.GetAchievement("ACHIEVEMENT_ID_10").unlocked);
-		Assert.Contains("ACHIEVEMENT_ID_10,", Vars.achievementComplete);
-		Assert.NotNull(GameObject.Find("ACHIEVEMENT_ID_10"));
+		string path = PlayerPrefs.path, done = Vars.achievementComplete;
+		// Prefs and boards of their own: the stand-in keeps the boards beside PlayerPrefs' file.
+		PlayerPrefs.path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "prefs.txt");
+		try
+		{
+			PlayerPrefs.SetString("getStar", ",3,2,");
+			Vars.clearStage = 99;
+			World.Load("Main");
+			Assert.Equal(99, StageScore());
+			Assert.Equal(5, gp.GetAchievement("ACHIEVEMENT_ID_14").currentSteps);
+			Assert.False(gp.GetAchievement("ACHIEVEMENT_ID_14").unlocked);
+			Assert.True(gp.GetAchievement("ACHIEVEMENT_ID_10").unlocked);
+			Assert.Equal(done + "ACHIEVEMENT_ID_10,", Vars.achievementComplete);
+			Assert.NotNull(GameObject.Find("ACHIEVEMENT_ID_10"));
 
-		Vars.stage = 12;
-		Singleton<Levels>.Instance.Load();
-		World.Load("GamePlay");
-		Vars.playCount = 3;
-		World.Do("click GameManager exitLevel", "wait 1");
-		Assert.Equal("Main", Application.loadedLevelName);
-		Assert.Equal(3, Vars.playCount);
+			Vars.stage = 12;
+			Singleton<Levels>.Instance.Load();
+			World.Load("GamePlay");
+			Vars.playCount = 3;
+			World.Do("click GameManager exitLevel", "wait 1");
+			Assert.Equal("Main", Application.loadedLevelName);
+			Assert.Equal(3, Vars.playCount);
+		}
+		finally
+		{
+			PlayerPrefs.path = path;
+			Vars.achievementComplete = done;
+		}
 	}
 }

@@ -8,6 +8,7 @@ public class StartTests
 	{
 		World.Load("Title");
 		Assert.Equal("Title", Application.loadedLevelName);
+		Vars.myHeart = Vars.maxHeart;
 		World.Do("click TitleManager gotoMain", "wait 1");
 		Assert.Equal("Main", Application.loadedLevelName);
 		World.Do("click stageBtn_1 stageSelect", "wait 1", "click Panel_Stage startStage playBtn", "wait 2");
