@@ -44,9 +44,9 @@ public class BattleTests
 		World.Do("peer status active", "wait 1.5");
 		string[] mine = Rtm.sent.Single().Split(',');
 		Assert.Equal(new[] { Vars.win + "", Vars.lose + "", Vars.point + "", GooglePlayManager.instance.player.name, "none" }, mine.Skip(2));
+		World.Do("peer send STAGE=5,KR,3,1,7,Kim,none", "wait 2");
 		int roll = MyRoll();
 		Assert.InRange(roll, 1, 37);
-		World.Do("peer send STAGE=5,KR,3,1,7,Kim,none", "wait 2");
 		Assert.Equal(900 + roll + 5, Vars.stage);
 		Assert.NotNull(GameObject.Find("bubble_0_0"));
 		PlayerInfo g = b.guestIcon;
@@ -163,8 +163,8 @@ public class BattleTests
 		// A roll of 0 means "not chosen yet": it is sent, then rolled again.
 		Assert.Single(Rtm.sent.Where(m => !m.StartsWith("STAGE=0,")).Distinct());
 		Assert.Equal(0, Vars.stage);
-		int roll = MyRoll();
 		World.Do("peer send STAGE=5,KR,3,1,7,Kim,none", "peer send STAGE=9,KR,3,1,7,Kim,none", "wait 2");
+		int roll = MyRoll();
 		Assert.Equal(900 + roll + 5, Vars.stage);
 		Rtm.sent.Clear();
 		World.Do("wait 3");
@@ -182,8 +182,8 @@ public class BattleTests
 		Rtm.sent.Clear();
 		World.Do("click Panel_BattleGameEnd replay", "wait 1.5");
 		Assert.Equal("REMATCH", Rtm.sent[0]);
-		int roll = MyRoll();
 		World.Do("peer send STAGE=7,KR,4,1,9,Kim,none", "wait 2");
+		int roll = MyRoll();
 		Assert.Equal(900 + roll + 7, Vars.stage);
 		Assert.Equal("4", Battle.guestIcon.win.text);
 
