@@ -19,14 +19,9 @@ public class Panel_bubble_guest : MonoBehaviour {
 	}
 
 	public void init() {
-		for (int row = GameConfig.rows - 1; row >= 0; row--) {
-			for (int col = 0; col < GameConfig.cols; col++) {
-				Bubble b = _grid.Get(row, col);
-				if (b != null) {
-					_grid.Remove(new Index(row, col));
-					Destroy(b.gameObject);
-				}
-			}
+		// The panel's children are its bubbles.
+		foreach (Transform child in transform) {
+			Destroy(child.gameObject);
 		}
 		_grid.Reset();
 	}
