@@ -72,6 +72,14 @@ public static class Scenes {
 		return go.AddComponent<T>();
 	}
 	static GameObject Inner (Component c) { return c.transform.FindChild("Panel").gameObject; }
+	// A list panel's clipped scroll area, and the grid in it that lays the rows out cellHeight apart.
+	static GameObject ScrollGrid (Component panel, float cellHeight, out GameObject scroll) {
+		scroll = Obj(Inner(panel), "scroll");
+		scroll.AddComponent<UIPanel>();
+		GameObject grid = Obj(scroll, "grid");
+		grid.AddComponent<UIGrid>().cellHeight = cellHeight;
+		return grid;
+	}
 
 	static string Chars (int from, int to) {
 		System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -371,10 +379,7 @@ public static class Scenes {
 
 		Panel_Collection co = Panel<Panel_Collection>("Panel_Collection");
 		co.manager = m; co.resize = None;
-		co.scroll = Obj(Inner(co), "scroll");
-		co.scroll.AddComponent<UIPanel>();
-		co.parent = Obj(co.scroll, "grid");
-		co.parent.AddComponent<UIGrid>().cellHeight = 160;
+		co.parent = ScrollGrid(co, 160, out co.scroll);
 		co.questPrefab = quest;
 		m.collectPanel = co.gameObject;
 
@@ -388,10 +393,7 @@ public static class Scenes {
 
 		Panel_Reward rw = Panel<Panel_Reward>("Panel_Reward");
 		rw.manager = m;
-		rw.scroll = Obj(Inner(rw), "scroll");
-		rw.scroll.AddComponent<UIPanel>();
-		rw.parent = Obj(rw.scroll, "grid");
-		rw.parent.AddComponent<UIGrid>().cellHeight = 140;
+		rw.parent = ScrollGrid(rw, 140, out rw.scroll);
 		rw.rewardPrefab = reward;
 		m.rewardPanel = rw.gameObject;
 
