@@ -526,11 +526,6 @@ public class BattleManager : MonoBehaviour {
 
         Index idx = Misc.PositionToIndex(boundRect, shooter.transform.localPosition);
 
-        // Tells the opponent where the bubble landed, using the index computed from the impact
-        // position.
-        string str = "PARKBUBBLE=" + idx.row + "," + idx.col + "," + (int)shooter.type;
-        manager.sendMessage(str);
-
         // If the target cell is already taken, the bubble steps back half a frame's move along its
         // path and the index is recomputed.
         if (_grid.Get(new Index(idx.row, idx.col)) != null)
@@ -541,6 +536,10 @@ public class BattleManager : MonoBehaviour {
             
             idx = Misc.PositionToIndex(boundRect, shooter.transform.localPosition);
         }
+
+        // Tells the opponent where the bubble landed: the cell it is set in.
+        string str = "PARKBUBBLE=" + idx.row + "," + idx.col + "," + (int)shooter.type;
+        manager.sendMessage(str);
 
         Bubble b = NGUITools.AddChild(bubblePanel, bubblePrefab).GetComponent<Bubble>();
         b.setImg((int)shooter.type);

@@ -40,16 +40,6 @@ public class Panel_bubble_guest : MonoBehaviour {
 	public void receiveData(string data) {
 		string[] s_data = data.Split(',');
 		Index idx = new Index(int.Parse(s_data[0]), int.Parse(s_data[1]));
-
-		// A taken cell moves the bubble to a free neighbour, as the real board steps back.
-		if (_grid.Get(idx) != null) {
-			foreach (Index nx in Misc.GetNeighbours(idx)) {
-				if (IsIndexValid(nx) && _grid.Get(nx) == null) {
-					idx = nx;
-					break;
-				}
-			}
-		}
 		setBubble(idx.row, idx.col, int.Parse(s_data[2]));
 
 		List<Index> chain = GetChain(idx);

@@ -57,9 +57,19 @@ public class BattleTests
 	public void B2_ParkedBubblesAreSentTheOpponentsShownAndOverflowEndsTheRound()
 	{
 		BattleManager b = Match();
-		Rtm.sent.Clear();
-		World.Do("touch 384 900", "wait 1.5");
-		Assert.Matches(@"^PARKBUBBLE=\d+,\d+,[1-9]$", Rtm.sent.Single());
+		// Two shots straight up: the second (or the first) hits a taken cell and steps back. Each sends
+		// the cell it is set in, which was free before the shot.
+		BubbleGrid mine = b.GetComponent<BubbleGrid>();
+		for (int shot = 0; shot < 2; shot++)
+		{
+			Rtm.sent.Clear();
+			bool[,] taken = new bool[GameConfig.rows, GameConfig.cols];
+			for (int r = 0; r < GameConfig.rows; r++) for (int c = 0; c < GameConfig.cols; c++) taken[r, c] = mine.Get(r, c) != null;
+			World.Do("touch 384 900", "wait 1.5");
+			int[] cell = Rtm.sent.Single().Substring("PARKBUBBLE=".Length).Split(',').Select(int.Parse).ToArray();
+			Assert.False(taken[cell[0], cell[1]]);
+			Assert.True(mine.Get(cell[0], cell[1]) == null || (int)mine.Get(cell[0], cell[1]).type == cell[2]);
+		}
 
 		// The opponent's board: a lone bubble, then a chain of three that pops and lets it drop.
 		BubbleGrid guest = b.guestPanel.GetComponent<BubbleGrid>();
