@@ -47,9 +47,8 @@ public static class Program {
 	}
 
 	// Press, hold a frame, release; NGUI's press and release reach the drag area under the finger.
-	// The area spans the map's whole height as it scrolls, so only x tells whether its panel is in.
 	static void Touch (float x, float y) {
-		var targets = Scenes.PressTargets.Where(t => Active(t.area.transform) && Math.Abs(t.area.transform.position.x) <= 400 * Math.Max(1f, Vars.screenWid)).ToList();
+		var targets = Scenes.PressTargets.Where(t => InView(t.area.transform)).ToList();
 		Input.SetMouse(x, y, true);
 		foreach (var t in targets) t.target.SendMessage(t.press);
 		Engine.Step();
@@ -59,40 +58,24 @@ public static class Program {
 		Engine.Step();
 	}
 
-	// What NGUI's button message delivers: FUNCTION to OBJECT, with the button's GameObject when named.
+	// A tap: the OnClick of a button of the scene that is active, enabled (its UIButtonMessage, and its
+	// collider where it has one) and on screen, and whose message sends FUNCTION to OBJECT (named BUTTON
+	// when given). Nothing else is reached.
 	static void Click (string obj, string fn, string button) {
-		GameObject target = FindAny(obj, null);
-		if (target == null) { Console.WriteLine("no object " + obj); return; }
-		if (button == null) { target.SendMessage(fn); return; }
-		GameObject btn = FindAny(button, target) ?? FindAny(button, null);
-		bool made = btn == null;
-		if (made) {
-			btn = new GameObject(button);
-			btn.AddComponent<Animation>().AddClip("BtnAnim", 0.3f);
-		}
-		target.SendMessage(fn, btn);
-		if (made) UnityEngine.Object.Destroy(btn);
+		UIButtonMessage tap = UnityEngine.Object.FindObjectsOfType(typeof(UIButtonMessage)).Cast<UIButtonMessage>().FirstOrDefault(m =>
+			m.enabled && m.functionName == fn && (m.target != null ? m.target : m.gameObject).name == obj
+			&& (button == null || m.name == button) && Tappable(m));
+		if (tap == null) Console.WriteLine("no button sends " + fn + " to " + obj);
+		else tap.OnClick();
 	}
 
-	static IEnumerable<Transform> All (Transform t) {
-		yield return t;
-		foreach (Transform c in t) foreach (Transform d in All(c)) yield return d;
-	}
-
-	static Transform Root (Transform t) {
-		while (t.parent != null) t = t.parent;
-		return t;
-	}
-
-	// Every object of the scene, inactive ones too, found from the roots of the active ones.
-	static IEnumerable<Transform> Everything () {
-		return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Select(Root).Distinct().SelectMany(All);
-	}
-
-	// By name, under `under` when given (its children first), else anywhere; active ones first.
-	static GameObject FindAny (string name, GameObject under) {
-		IEnumerable<Transform> all = under != null ? All(under.transform) : Everything();
-		return all.Where(t => t.name == name).OrderBy(t => Active(t) ? 0 : 1).Select(t => t.gameObject).FirstOrDefault();
+	// Its collider on, and on screen; inside a scroll list, its list's panel in view.
+	static bool Tappable (Component button) {
+		Collider c = button.GetComponent<Collider>();
+		if (c != null && !c.enabled) return false;
+		for (Transform t = button.transform.parent; t != null; t = t.parent)
+			if (t.GetComponent<UIPanel>() != null) return InView(t);
+		return OnScreen(button.transform);
 	}
 
 	static bool Active (Transform t) {
@@ -102,8 +85,11 @@ public static class Program {
 
 	// Inside the 768 x 1280 screen the UI is laid out for (widened by Vars.screenWid).
 	static bool OnScreen (Transform t) {
-		Vector3 p = t.position;
-		return Active(t) && Math.Abs(p.x) <= 400 * Math.Max(1f, Vars.screenWid) && Math.Abs(p.y) <= 660;
+		return InView(t) && Math.Abs(t.position.y) <= 660;
+	}
+	// Its x alone: a scroll list's panel (and the map's drag area) spans the list's whole length.
+	static bool InView (Transform t) {
+		return Active(t) && Math.Abs(t.position.x) <= 400 * Math.Max(1f, Vars.screenWid);
 	}
 
 	static string Path (Component c) {

@@ -1,5 +1,6 @@
 // The host's scene builders: Unity's part. Each scene the code names gets the objects its scripts bind
-// and look up, with blank placeholder art and the animation clips (and end events) the code plays.
+// and look up, with blank placeholder art, the animation clips (and end events) the code plays and the
+// buttons whose messages reach them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +58,14 @@ public static class Scenes {
 		}
 		return go;
 	}
-	static GameObject Btn (GameObject p, string name) { return Clips(Obj(p, name), "BtnAnim"); }
+	// A button as the scene holds it: its UIButtonMessage sends fn to target (with the button's GameObject, as NGUI does).
+	static GameObject Send (GameObject button, GameObject target, string fn) {
+		UIButtonMessage m = button.AddComponent<UIButtonMessage>();
+		m.target = target;
+		m.functionName = fn;
+		return button;
+	}
+	static GameObject Btn (GameObject p, string name, GameObject target, string fn) { return Send(Clips(Obj(p, name), "BtnAnim"), target, fn); }
 	static GameObject Popup (GameObject p) { return Slides(Obj(p, "popup"), "Exit_In", "Exit_Out"); }
 	static GameObject Slides (GameObject go, string inClip, string outClip, params string[] outEvents) {
 		go.AddComponent<Slide>();
@@ -156,7 +164,7 @@ public static class Scenes {
 			f.scroll = Comp<UIPanel>(r, "scroll").gameObject;
 			f.friendPrefab = friendIcon;
 			f.txtBg = Obj(r, "txtBg");
-			f.closeBtn = Obj(r, "closeBtn", 330, 150);
+			f.closeBtn = Send(Obj(r, "closeBtn", 330, 150), r, "close");
 			f.bg = Comp<UITexture>(r, "bg");
 			f.bg.width = 734;
 			f.stageTxt = Label(r, "stageTxt");
@@ -167,9 +175,9 @@ public static class Scenes {
 			q.stageTxt_1 = Label(r, "stageTxt_1"); q.stageTxt_2 = Label(r, "stageTxt_2"); q.stageTxt_3 = Label(r, "stageTxt_3");
 			// The stage images are the stage buttons: goStage reads the slot from "img_N".
 			q.img_1 = Sprite(r, "img_1"); q.img_2 = Sprite(r, "img_2"); q.img_3 = Sprite(r, "img_3");
+			foreach (UISprite s in new[] { q.img_1, q.img_2, q.img_3 }) Send(s.gameObject, r, "goStage");
 			q.rewardImg = Sprite(r, "rewardImg");
-			UIButtonMessage m = q.rewardImg.gameObject.AddComponent<UIButtonMessage>();
-			m.target = r; m.functionName = "getReward";
+			Send(q.rewardImg.gameObject, r, "getReward");
 			q.rewardCount = Sprite(r, "rewardCount");
 			q.questObj = Obj(r, "questObj");
 			foreach (UISprite s in new[] { q.img_1, q.img_2, q.img_3, q.rewardImg }) Clips(s.gameObject, "BtnAnim");
@@ -181,7 +189,9 @@ public static class Scenes {
 		});
 		Resources.RegisterPrefab("Panel_Invite", Prefab.Make("Panel_Invite", r => {
 			r.AddComponent<Panel_Invite>();
-			Sprite(r, "popup", "window_invite");
+			GameObject popup = Sprite(r, "popup", "window_invite").gameObject;
+			Btn(popup, "okBtn", r, "okClick");
+			Btn(popup, "noBtn", r, "noClick");
 		}));
 		Resources.RegisterPrefab("BattleRankList", Prefab.Make("BattleRankList", r => {
 			BattleRankList b = r.AddComponent<BattleRankList>();
@@ -204,6 +214,8 @@ public static class Scenes {
 		p.popup = Popup(p.gameObject);
 		p.resize = new[] { Sprite(p.gameObject, "blackBg").gameObject };
 		p.labels = new[] { Label(p.popup, "exitTxt") };
+		Btn(p.popup, "exitBtn", p.gameObject, "exit");
+		Btn(p.popup, "cancelBtn", p.gameObject, "cancel");
 		return p;
 	}
 
@@ -216,6 +228,8 @@ public static class Scenes {
 		n.btnTxt = Label(n.popup, "btnTxt");
 		n.labels = new[] { n.title, n.discript, n.btnTxt };
 		n.resize = None; n.repos = None;
+		Btn(n.popup, "buyBtn", n.gameObject, "close");
+		Btn(n.popup, "cancelBtn", n.gameObject, "cancel");
 		return n;
 	}
 
@@ -231,14 +245,20 @@ public static class Scenes {
 		s.failedPanel = Obj(go, "failedPanel");
 		s.failedPopup = Popup(s.failedPanel);
 		s.btns = Enumerable.Range(1, 4).Select(i => Sprite(go, "btn_" + i)).ToArray();
+		foreach (UISprite b in s.btns) Send(b.gameObject, go, "btnClick");
+		Btn(go, "closeBtn", go, "close");
+		foreach (var (panel, fn) in new[] { (s.rubyPanel, "buyRuby"), (s.itemPanel, "buyItem"), (s.skullPanel, "buySkull") })
+			for (int i = 1; i <= 6; i++) Btn(panel, "buy_" + i, go, fn);
+		Btn(s.completePopup, "okBtn", go, "hideComplete");
+		Btn(s.failedPopup, "okBtn", go, "hideFailed");
 		s.btnIcons = Sprites(go, "tabIcon_", 7);
 		s.resize = None; s.repos = None;
 		s.labels = new[] { Label(s.heartPanel, "refill"), Label(s.heartPanel, "max"), Label(s.completePopup, "complete"),
 			Label(s.completePopup, "ok"), Label(s.failedPopup, "failed"), Label(s.failedPopup, "ok") };
 		s.goldTxt = Labels(s.rubyPanel, "price_", 6);
 		s.itemTxt = Labels(s.itemPanel, "price_", 6);
-		s.fillHeartBtn = Obj(s.heartPanel, "fillHeartBtn");
-		s.maxHeartBtn = Obj(s.heartPanel, "maxHeartBtn");
+		s.fillHeartBtn = Btn(s.heartPanel, "fillHeartBtn", go, "fillHeart");
+		s.maxHeartBtn = Btn(s.heartPanel, "maxHeartBtn", go, "buyMaxHeart");
 		s.heartCount = Label(s.heartPanel, "heartCount");
 		s.fillHeartTime = Label(s.heartPanel, "fillHeartTime");
 		s.heartBar = Sprite(s.heartPanel, "heartBar");
@@ -249,13 +269,14 @@ public static class Scenes {
 		Panel_UI_Bottom b = Comp<Panel_UI_Bottom>(null, "Panel_UI_Bottom");
 		GameObject go = b.gameObject;
 		b.blackBG = Obj(go, "blackBG");
-		b.optionPanel = Clips(Obj(go, "option"), "option_In", "option_Out");
+		b.optionPanel = Slides(Obj(go, "option", 10000), "option_In", "option_Out");
+		foreach (int i in new[] { 1, 2, 3, 4, 6 }) Btn(b.optionPanel, "btn_" + i, go, "menuClick");
 		b.bgmBtn = Sprite(b.optionPanel, "bgmOff").gameObject;
 		b.sndBtn = Sprite(b.optionPanel, "sndOff").gameObject;
 		b.cloudBtn = Obj(b.optionPanel, "cloud");
 		b.testLabel = Label(b.optionPanel, "test");
 		b.resize = None;
-		b.repos = new[] { Btn(go, "optionBtn") };
+		b.repos = new[] { Btn(go, "optionBtn", go, "openOption") };
 		return b;
 	}
 
@@ -285,6 +306,7 @@ public static class Scenes {
 		GameObject n = Obj(bubbles, "next", -120, shooterY - 55);
 		MakeBubble(n);
 		next = n.GetComponent<Bubble>();
+		Send(n, grid.gameObject, "changeNext");
 		cannon = Comp<CannonScript>(board, "cannon");
 		cannon.transform.localPosition = new Vector3(0, shooterY, 0);
 		cannon.points = Sprites(cannon.gameObject, "point_", 12);
@@ -307,6 +329,7 @@ public static class Scenes {
 		PressTargets.Clear();
 		TitleManager t = Comp<TitleManager>(null, "TitleManager");
 		t.startBtn = Sprite(t.gameObject, "startBtn", "but_23_1");
+		Send(t.startBtn.gameObject, t.gameObject, "gotoMain");
 		t.loading = Sprite(t.gameObject, "loading");
 		t.resize = new[] { Obj(t.gameObject, "bg"), Obj(t.gameObject, "bgTop"), Obj(t.gameObject, "bgMid"), Obj(t.gameObject, "bgBottom") };
 		t.repos = None;
@@ -349,7 +372,8 @@ public static class Scenes {
 		st.smallMission_2 = Sprite(st.mission_2, "icon"); st.smallMission_2_Txt = Label(st.mission_2, "txt");
 		st.levelImg = Sprite(sp, "levelImg", "level");
 		st.stageTxt = Label(sp, "stageTxt"); st.scoreTxt = Label(sp, "scoreTxt");
-		st.labels = new[] { Label(Btn(sp, "playBtn"), "playTxt") };
+		st.labels = new[] { Label(Btn(sp, "playBtn", st.gameObject, "startStage"), "playTxt") };
+		Btn(sp, "closeBtn", st.gameObject, "close");
 		m.stagePanel = st.gameObject;
 
 		Panel_Roulette ro = Panel<Panel_Roulette>("Panel_Roulette");
@@ -362,6 +386,8 @@ public static class Scenes {
 		ro.result = Clips(Sprite(rp, "result").gameObject, "Roulette_Result");
 		ro.resultTxt = Label(ro.result, "resultTxt");
 		ro.closeBtn = Obj(rp, "closeBtn");
+		Send(ro.spinBtn, ro.gameObject, "btnClick");
+		Send(ro.closeBtn, ro.gameObject, "close");
 		m.roulettePanel = ro.gameObject;
 
 		Panel_Bomb bo = Panel<Panel_Bomb>("Panel_Bomb");
@@ -371,6 +397,8 @@ public static class Scenes {
 		bo.guageImg = Sprites(bp, "gauge_", 6);
 		bo.blockBtn = Objs(bp, "block_", 6);
 		bo.cost = Label(bp, "cost");
+		Btn(bp, "upBtn", bo.gameObject, "bombLevelUp");
+		Btn(bp, "closeBtn", bo.gameObject, "close");
 		m.bombPanel = bo.gameObject;
 
 		Panel_Shop shop = Shop();
@@ -381,10 +409,12 @@ public static class Scenes {
 		co.manager = m; co.resize = None;
 		co.parent = ScrollGrid(co, 160, out co.scroll);
 		co.questPrefab = quest;
+		Btn(Inner(co), "closeBtn", co.gameObject, "close");
 		m.collectPanel = co.gameObject;
 
 		Panel_Help he = Panel<Panel_Help>("Panel_Help");
 		he.manager = m; he.resize = None;
+		Btn(Inner(he), "closeBtn", he.gameObject, "close");
 		m.helpPanel = he.gameObject;
 
 		Panel_notEnough ne = NotEnough();
@@ -395,16 +425,22 @@ public static class Scenes {
 		rw.manager = m;
 		rw.parent = ScrollGrid(rw, 140, out rw.scroll);
 		rw.rewardPrefab = reward;
+		Btn(Inner(rw), "closeBtn", rw.gameObject, "close");
 		m.rewardPanel = rw.gameObject;
 
 		m.saveDataPanel = Obj(null, "Panel_SaveData", -4000, 0);
+		Btn(m.saveDataPanel, "closeBtn", m.gameObject, "closeSaveData");
 
 		Panel_UI_Side side = Comp<Panel_UI_Side>(null, "Panel_UI_Side");
 		SideMenu(side, m);
 		m.sideMenu = side;
 
-		TopUI().manager = m;
-		Bottom().manager = m;
+		Panel_UI top = TopUI();
+		top.manager = m;
+		foreach (var (b, fn) in new[] { (0, "buyRuby"), (3, "buyHeart"), (4, "buySkull") }) Send(top.repos[b], top.gameObject, fn);
+		Panel_UI_Bottom bottom = Bottom();
+		bottom.manager = m;
+		Btn(bottom.optionPanel, "btn_5", bottom.gameObject, "menuClick");
 		ExitPanel(m.gameObject);
 	}
 
@@ -431,6 +467,7 @@ public static class Scenes {
 		sm.tutoObj = Obj(smg, "tuto");
 		sm.tutoImg_1 = Sprite(sm.tutoObj, "tutoImg_1"); sm.tutoImg_2 = Sprite(sm.tutoObj, "tutoImg_2"); sm.modeTxt = Sprite(sm.tutoObj, "modeTxt");
 		sm.howToPlay = Sprite(smg, "howToPlay", "how_to_play").gameObject;
+		foreach (GameObject b in new[] { sm.popup, sm.tutoObj, sm.howToPlay }) Send(b, smg, "popupOut");
 		g.modePanel = smg;
 
 		TimeBonus tb = Comp<TimeBonus>(null, "timeBonus");
@@ -440,6 +477,8 @@ public static class Scenes {
 
 		Panel_Review rv = Comp<Panel_Review>(null, "Panel_Review");
 		rv.manager = g; rv.popup = Popup(rv.gameObject); rv.txt = Label(rv.popup, "txt");
+		Btn(rv.popup, "okBtn", rv.gameObject, "goReview");
+		Btn(rv.popup, "closeBtn", rv.gameObject, "close");
 		g.reviewPanel = rv.gameObject;
 
 		Panel_Mission mi = Comp<Panel_Mission>(null, "Panel_Mission");
@@ -460,7 +499,7 @@ public static class Scenes {
 		GameObject ug = ui.gameObject;
 		ui.manager = g;
 		GameObject[] itemBtns = Enumerable.Range(0, 4).Select(i => Sprite(ug, "itemBtn_" + i, "bubble_item_" + i).gameObject).ToArray();
-		ui.addBtn = itemBtns.Select(b => Sprite(b, "add", "plus")).ToArray();
+		ui.addBtn = itemBtns.Select(b => Sprite(Send(b, ug, "useItem"), "add", "plus")).ToArray();
 		ui.itemCount = itemBtns.Select(b => Label(b, "count")).ToArray();
 		ui.bombLevel = Label(ug, "bombLevel"); ui.gameLimit = Label(ug, "limit");
 		ui.bombImg = Clips(Sprite(ug, "bomb").gameObject, "ReadyBomb").GetComponent<UISprite>();
@@ -472,6 +511,9 @@ public static class Scenes {
 		bi.rubyTxt = Label(bg, "ruby"); bi.itemName = Label(bg, "name"); bi.itemScript = Label(bg, "script"); bi.itemCost = Label(bg, "cost");
 		bi.itemImg = Sprite(bg, "img"); bi.cursor = Sprite(bg, "cursor", "cursor");
 		bi.labels = new[] { bi.itemScript };
+		Btn(bg, "buyBtn", bg, "buyItem");
+		Btn(bg, "rubyBtn", bg, "buyRuby");
+		Btn(bg, "closeBtn", bg, "close");
 		ui.itemBuyPanel = bi;
 		g.gameUI = ui;
 
@@ -488,6 +530,8 @@ public static class Scenes {
 		g.exitPanel = ex.gameObject;
 		g.exitPopup = Popup(ex.gameObject);
 		ex.labels = new[] { Label(g.exitPopup, "txt") };
+		Btn(g.exitPopup, "exitBtn", go, "exitLevel");
+		Btn(g.exitPopup, "cancelBtn", go, "gameResume");
 
 		Panel_Win win = Comp<Panel_Win>(null, "Panel_Win");
 		WinPanel(win, g);
@@ -505,7 +549,8 @@ public static class Scenes {
 		lo.mission_1 = Obj(lg, "mission_1"); lo.mission_2 = Obj(lg, "mission_2");
 		lo.smallMission_1 = Sprite(lo.mission_1, "icon"); lo.smallMission_1_Txt = Label(lo.mission_1, "txt");
 		lo.smallMission_2 = Sprite(lo.mission_2, "icon"); lo.smallMission_2_Txt = Label(lo.mission_2, "txt");
-		lo.labels = new[] { Label(lg, "retryTxt") };
+		lo.labels = new[] { Label(Btn(lg, "retryBtn", lg, "gotoMain"), "retryTxt") };
+		Btn(lg, "closeBtn", lg, "close");
 	}
 
 	public static void Battle () {
@@ -527,6 +572,8 @@ public static class Scenes {
 
 		b.rankingPanel = Slides(Obj(null, "Panel_Ranking"), "PanelUp", "PanelDown");
 		Obj(b.rankingPanel, "Grid").AddComponent<UIGrid>().cellHeight = 110;
+		Btn(b.rankingPanel, "autoMatchBtn", go, "autoMatch");
+		Btn(b.rankingPanel, "inviteBtn", go, "invite");
 
 		Panel_BattleGameEnd e = Comp<Panel_BattleGameEnd>(null, "Panel_BattleGameEnd");
 		GameObject eg = e.gameObject;
@@ -534,8 +581,9 @@ public static class Scenes {
 		e.manager = b;
 		e.resultTxt = Label(eg, "resultTxt");
 		e.replayBtn = Sprite(eg, "replayBtn", "but_replay");
-		e.replayBtn.gameObject.AddComponent<BoxCollider>();
+		Send(e.replayBtn.gameObject, eg, "replay").AddComponent<BoxCollider>();
 		e.closeBtn = Sprite(eg, "closeBtn", "but_close");
+		Send(e.closeBtn.gameObject, eg, "exit");
 		e.winLose = Sprite(eg, "winLose");
 		e.requestRematch = Sprite(eg, "requestRematch", "text_rematch").gameObject;
 		e.flag = Sprite(eg, "flag"); e.icon = Comp<UITexture>(eg, "icon");
@@ -556,7 +604,9 @@ public static class Scenes {
 
 	static void SideMenu (Panel_UI_Side side, MenuManager m) {
 		side.manager = m;
-		side.menu = Clips(Obj(side.gameObject, "menu"), "side_In", "side_Out");
+		side.menu = Slides(Obj(side.gameObject, "menu", 10000), "side_In", "side_Out");
+		Btn(side.gameObject, "menuBtn", side.gameObject, "openMenu");
+		foreach (string fn in new[] { "roulette", "bomb", "quest", "reward", "battle" }) Btn(side.menu, fn + "Btn", side.gameObject, fn);
 		side.newImg = Sprite(side.gameObject, "new", "icon_new").gameObject;
 	}
 
@@ -573,6 +623,8 @@ public static class Scenes {
 		c.img = Sprite(c.popup, "img");
 		c.costTxt = Label(c.popup, "cost");
 		c.labels = new[] { Label(c.popup, "title"), Label(c.popup, "script") };
+		Btn(c.popup, "yesBtn", c.gameObject, "yes");
+		Btn(c.popup, "noBtn", c.gameObject, "no");
 	}
 
 	static void WinPanel (Panel_Win w, GameManager g) {
@@ -581,7 +633,8 @@ public static class Scenes {
 		w.stageTxt = Label(go, "stageTxt"); w.scoreTxt = Label(go, "scoreTxt");
 		w.levelImg = Sprite(go, "levelImg", "level"); w.questImg = Sprite(go, "questImg");
 		w.star_1 = Sprite(go, "star_1", "star_1_fill"); w.star_2 = Sprite(go, "star_2", "star_2_fill"); w.star_3 = Sprite(go, "star_3", "star_3_fill");
-		w.labels = new[] { Label(go, "nextTxt") };
+		w.labels = new[] { Label(Btn(go, "nextBtn", go, "nextStage"), "nextTxt") };
+		Btn(go, "closeBtn", go, "close");
 	}
 
 	static PlayerInfo Player (string name, float side) {

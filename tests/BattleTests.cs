@@ -32,7 +32,8 @@ public class BattleTests
 	public void B1_MatchingTradesStagesAndBothPlayLevel900PlusBothRolls()
 	{
 		World.Load("Main");
-		World.Do("click Panel_UI_Side battle", "wait 1", "click BattleManager autoMatch");
+		World.SideMenu("battle");
+		World.Do("wait 1", "click BattleManager autoMatch");
 		BattleManager b = Battle;
 		Assert.True(b.searchLoading.activeSelf);
 		Assert.Equal("FindMatch 1 1", Rtm.calls.Last());
@@ -114,6 +115,7 @@ public class BattleTests
 		World.Do("peer left", "wait 1");
 		Assert.Equal(new[] { "WIN", "+1" }, new[] { End.resultTxt.text, End.addPoint.text });
 		Assert.False(End.replayBtn.GetComponent<BoxCollider>().enabled);
+		World.Refused("click Panel_BattleGameEnd replay");
 		World.Do("click Panel_BattleGameEnd exit", "wait 1");
 		Assert.Equal("LeaveRoom", Rtm.calls.Last());
 		Assert.False(Battle.guestIcon.gameObject.activeSelf);
@@ -197,7 +199,7 @@ public class BattleTests
 		Assert.Equal(900 + roll + 7, Vars.stage);
 		Assert.Equal("4", Battle.guestIcon.win.text);
 
-		World.Do("peer send GAMELOSE", "click Panel_BattleGameEnd replay", "wait 1.5");
+		World.Do("peer send GAMELOSE", "wait 1", "click Panel_BattleGameEnd replay", "wait 1.5");
 		Rtm.sent.Clear();
 		World.Do("peer send REMATCH", "wait 1.5");
 		Assert.StartsWith("STAGE=", Rtm.sent.Single());

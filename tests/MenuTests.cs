@@ -23,6 +23,14 @@ public class MenuTests
 
 	static bool Shown(Component c) { return c.transform.localPosition.x == 0 && c.transform.localPosition.y == 0; }
 
+	// The map, and the quest panel opened from its side menu.
+	static void OpenQuests()
+	{
+		World.Load("Main");
+		World.SideMenu("quest");
+		World.Do("wait 1");
+	}
+
 	// ---- one test a job ----
 
 	[Fact]
@@ -50,16 +58,17 @@ public class MenuTests
 	[Fact]
 	public void M2_PlaySpendsAHeartAndWithNoneThePopupLeadsToTheShopsHeartTab()
 	{
+		Vars.clearStage = 0;
 		World.Load("Main");
 		Vars.myHeart = 2;
 		Vars.lastHeartChargeTime = Menu.curTimeToInt() - 100;
-		World.Do("click stageBtn_1 stageSelect", "wait 1", "click Panel_Stage startStage playBtn", "wait 1");
+		World.Do("touch 404 170", "wait 1", "click Panel_Stage startStage playBtn", "wait 1");
 		Assert.Equal("GamePlay", Application.loadedLevelName);
 		Assert.Equal(1, PlayerPrefs.GetInt("myHeart"));
 		World.Load("Main");
 		Vars.myHeart = 0;
 		Vars.lastHeartChargeTime = Menu.curTimeToInt();
-		World.Do("click stageBtn_1 stageSelect", "wait 1", "click Panel_Stage startStage playBtn", "wait 1");
+		World.Do("touch 404 170", "wait 1", "click Panel_Stage startStage playBtn", "wait 1");
 		Assert.Equal("Main", Application.loadedLevelName);
 		Assert.True(Shown(NotEnough));
 		Assert.Equal("bubble_heart_big", NotEnough.img.spriteName);
@@ -99,13 +108,14 @@ public class MenuTests
 		Vars.dailyEvent = 0;
 		World.Load("Main");
 		Assert.True(Side.isRoullet && Side.newImg.activeSelf);
-		World.Do("click Panel_UI_Side roulette", "wait 1", "click Panel_Roulette btnClick spinBtn", "wait 2",
-			"click Panel_Roulette btnClick spinBtn", "wait 4");
+		World.SideMenu("roulette");
+		World.Do("wait 1", "click Panel_Roulette btnClick spinBtn", "wait 2", "click Panel_Roulette btnClick spinBtn", "wait 4");
 		Panel_Roulette ro = World.Find<Panel_Roulette>();
 		Assert.InRange(Vars.dailyEvent, 1, 8);
 		Assert.Equal(Vars.dailyEvent, PlayerPrefs.GetInt("dailyEvent"));
 		Assert.True(ro.result.activeSelf && Vars.isBtnEnabled);
 		Assert.False(ro.spinBtn.activeSelf || Side.isRoullet);
+		World.Refused("click Panel_Roulette btnClick spinBtn");
 		World.Load("Main");
 		Assert.False(World.Find<Panel_Roulette>().spinBtn.activeSelf);
 	}
@@ -116,7 +126,8 @@ public class MenuTests
 		Vars.bombLevel = 0;
 		Vars.mySkull = 3;
 		World.Load("Main");
-		World.Do("click Panel_UI_Side bomb", "wait 1", "click Panel_Bomb bombLevelUp", "click Panel_Bomb bombLevelUp");
+		World.SideMenu("bomb");
+		World.Do("wait 1", "click Panel_Bomb bombLevelUp", "click Panel_Bomb bombLevelUp");
 		Assert.Equal(2, PlayerPrefs.GetInt("bombLevel"));
 		Assert.Equal(0, Vars.mySkull);
 		Assert.Equal("5", World.Find<Panel_Bomb>().cost.text);
@@ -141,7 +152,7 @@ public class MenuTests
 		Vars.maxHeart = 5;
 		Vars.myHeart = 1;
 		Vars.lastHeartChargeTime = Menu.curTimeToInt();
-		World.Do("key Escape", "click Panel_Shop btnClick btn_2", "click Panel_Shop fillHeart", "click Panel_Shop buyMaxHeart");
+		World.Do("key Escape", "click Panel_Shop btnClick btn_2", "wait 1", "click Panel_Shop fillHeart", "click Panel_Shop buyMaxHeart");
 		Assert.Equal(new[] { 40, 5, 6 }, new[] { Vars.myRuby, Vars.myHeart, PlayerPrefs.GetInt("maxHeart") });
 		Vars.mySkull = 0;
 		World.Do("click Panel_Shop btnClick btn_4", "click Panel_Shop buySkull buy_2");
@@ -160,14 +171,13 @@ public class MenuTests
 		PlayerPrefs.SetString("completeData", string.Concat(Enumerable.Repeat("0,", QuestData.questCount + 1)));
 		SaveStars(2, 3, 4, 3, 6, 3);
 		Vars.clearStage = 6;
-		World.Load("Main");
-		World.Do("click Panel_UI_Side quest", "wait 1");
+		OpenQuests();
 		QuestList q = GameObject.Find("quest_1").GetComponent<QuestList>();
 		Assert.Equal(new[] { "Lv.2", "quest_2" }, new[] { q.stageTxt_1.text, q.img_1.spriteName });
 		Assert.True(Side.isQuest);
 		int guide = Vars.myItem_0;
-		q.rewardImg.GetComponent<UIButtonMessage>().OnClick();
-		q.rewardImg.GetComponent<UIButtonMessage>().OnClick();
+		World.Do("click quest_1 getReward rewardImg");
+		World.Refused("click quest_1 getReward rewardImg");
 		Assert.Equal(guide + 1, PlayerPrefs.GetInt("myItem_0"));
 		Assert.StartsWith("0,1,", PlayerPrefs.GetString("completeData"));
 		World.Do("click quest_1 goStage img_3", "wait 1");
@@ -181,7 +191,8 @@ public class MenuTests
 		Vars.achievementComplete = "ACHIEVEMENT_ID_10,ACHIEVEMENT_ID_19,";
 		World.Load("Main");
 		Assert.True(Side.isReward);
-		World.Do("click Panel_UI_Side reward", "wait 1");
+		World.SideMenu("reward");
+		World.Do("wait 1");
 		Transform grid = World.Find<Panel_Reward>().parent.transform;
 		Assert.Equal(new[] { "x3", "x1" }, grid.Cast<Transform>().Select(r => r.FindChild("count").GetComponent<UILabel>().text));
 		int ruby = Vars.myRuby, fire = Vars.myItem_2;
@@ -189,8 +200,7 @@ public class MenuTests
 		Assert.Equal(ruby + 3, Vars.myRuby);
 		Assert.Null(GameObject.Find("ACHIEVEMENT_ID_10"));
 		Assert.Equal("ACHIEVEMENT_ID_19,", PlayerPrefs.GetString("achievementComplete"));
-		GameObject.Find("ACHIEVEMENT_ID_19").GetComponent<UIButtonMessage>().OnClick();
-		World.Do("wait 0.1");
+		World.Do("click Panel_Reward getItem ACHIEVEMENT_ID_19");
 		Assert.Equal(new[] { ruby + 3, fire + 1 }, new[] { Vars.myRuby, Vars.myItem_2 });
 		Assert.Empty(grid.Cast<Transform>());
 		Assert.False(Side.isReward);
@@ -222,7 +232,7 @@ public class MenuTests
 		PlayerPrefs.SetInt("snd", 1);
 		World.Load("Main");
 		Panel_UI_Bottom o = World.Find<Panel_UI_Bottom>();
-		World.Do("click Panel_UI_Bottom openOption optionBtn", "click Panel_UI_Bottom menuClick btn_1",
+		World.Do("click Panel_UI_Bottom openOption optionBtn", "wait 0.3", "click Panel_UI_Bottom menuClick btn_1",
 			"click Panel_UI_Bottom menuClick btn_2", "click Panel_UI_Bottom menuClick btn_6");
 		Assert.Equal(new[] { 0, 0 }, new[] { PlayerPrefs.GetInt("bgm"), PlayerPrefs.GetInt("snd") });
 		Assert.True(o.bgmBtn.activeSelf && o.sndBtn.activeSelf);
@@ -231,7 +241,8 @@ public class MenuTests
 		Assert.Equal(new[] { 1, 1 }, new[] { Vars.bgm, Vars.snd });
 		Assert.Equal(PanelName.Info, Vars.currentPanelName);
 		Assert.True(Shown(World.Find<Panel_Help>()));
-		World.Do("key Escape", "wait 1", "click Panel_UI_Bottom menuClick btn_4", "click Panel_UI_Bottom menuClick btn_5");
+		World.Do("key Escape", "wait 1", "click Panel_UI_Bottom openOption optionBtn", "wait 0.3",
+			"click Panel_UI_Bottom menuClick btn_4", "click Panel_UI_Bottom menuClick btn_5");
 		Assert.Equal(PanelName.Map, Vars.currentPanelName);
 		Assert.StartsWith("https://play.google.com/store/apps/dev", Application.openedURLs.Last());
 		Assert.True(Shown(Menu.saveDataPanel.transform));
@@ -255,7 +266,7 @@ public class MenuTests
 		World.Do("key Escape", "wait 0.5");
 		Assert.False(Shown(exit));
 		Application.quitRequested = false;
-		World.Do("key Escape", "click Panel_Exit exit");
+		World.Do("key Escape", "wait 0.3", "click Panel_Exit exit");
 		Assert.True(Application.quitRequested);
 		Application.quitRequested = false;
 	}
@@ -288,15 +299,18 @@ public class MenuTests
 	{
 		// Gains of items 0-3, rubies and hearts for prizes 1 (jackpot) to 8.
 		string[] gains = { "1,1,1,1,0,0", "1,0,0,0,0,0", "0,1,0,0,0,0", "0,0,1,0,0,0", "0,0,0,1,0,0", "0,0,0,0,1,0", "0,0,0,0,0,1", "0,0,0,0,5,0" };
-		World.Load("Main");
-		Panel_Roulette ro = World.Find<Panel_Roulette>();
 		HashSet<int> seen = new HashSet<int>();
 		for (int k = 0; k < 8; k++)
 		{
+			// A new day's spin each time.
+			Vars.dailyEvent = 0;
+			World.Load("Main");
+			World.SideMenu("roulette");
+			Panel_Roulette ro = World.Find<Panel_Roulette>();
 			Vars.maxHeart = Vars.myHeart = 5;
 			Vars.lastHeartChargeTime = 0;
 			int[] before = { Vars.myItem_0, Vars.myItem_1, Vars.myItem_2, Vars.myItem_3, Vars.myRuby, Vars.myHeart };
-			World.Do("click Panel_Roulette btnClick spinBtn", "wait 2");
+			World.Do("wait 1", "click Panel_Roulette btnClick spinBtn", "wait 2");
 			ro.spinPanel.transform.localEulerAngles = new Vector3(0, 0, k * 45);
 			World.Do("click Panel_Roulette btnClick spinBtn", "wait 3");
 			int prize = (int)(ro.spinPanel.transform.localEulerAngles.z / 45) + 1;
@@ -312,6 +326,8 @@ public class MenuTests
 	public void BombLevelsCostTheirTableSkullsAndEveryFifthLevelOpensABombSlot()
 	{
 		World.Load("Main");
+		World.SideMenu("bomb");
+		World.Do("wait 1");
 		Panel_Bomb bomb = World.Find<Panel_Bomb>();
 		int[] lc = { 0, 1, 4, 10, 9, 17, 19, 45, 24, 50 };
 		for (int i = 0; i < lc.Length; i += 2)
@@ -333,27 +349,25 @@ public class MenuTests
 	{
 		PlayerPrefs.SetString("completeData", string.Concat(Enumerable.Repeat("0,", QuestData.questCount + 1)));
 		SaveStars(17, 3, 20, 3, 23, 2);
-		World.Load("Main");
-		UIButtonMessage reward = GameObject.Find("quest_3").GetComponent<QuestList>().rewardImg.GetComponent<UIButtonMessage>();
+		OpenQuests();
 		int ruby = Vars.myRuby;
-		reward.OnClick();
+		World.Refused("click quest_3 getReward rewardImg");
 		Assert.Equal(ruby, Vars.myRuby);
 		SaveStars(23, 3);
-		World.Load("Main");
-		GameObject.Find("quest_3").GetComponent<QuestList>().rewardImg.GetComponent<UIButtonMessage>().OnClick();
+		OpenQuests();
+		World.Do("click quest_3 getReward rewardImg");
 		Assert.Equal(ruby + 1, Vars.myRuby);
-		World.Load("Main");
-		reward = GameObject.Find("quest_3").GetComponent<QuestList>().rewardImg.GetComponent<UIButtonMessage>();
-		Assert.False(reward.enabled);
-		reward.OnClick();
+		OpenQuests();
+		World.Refused("click quest_3 getReward rewardImg");
 		Assert.Equal(ruby + 1, Vars.myRuby);
 	}
 
 	[Fact]
 	public void ChangingMenuToThePanelAlreadyShownDoesNothing()
 	{
+		Vars.clearStage = 0;
 		World.Load("Main");
-		World.Do("click stageBtn_1 stageSelect", "wait 1");
+		World.Do("touch 404 170", "wait 1");
 		Panel_selectStage st = World.Find<Panel_selectStage>();
 		Menu.changeMenu(PanelName.Stage);
 		Engine.Run(0.4f);

@@ -248,7 +248,7 @@ public class PlayTests
 		Assert.Equal(0f, g.shop.transform.localPosition.x);
 		World.Do("click Panel_Shop close", "wait 1");
 		Assert.Equal(0f, g.gameUI.transform.localPosition.x);
-		World.Do("click GameManager exitLevel");
+		World.Do("key Escape", "wait 0.3", "key Escape", "wait 0.3", "click GameManager exitLevel");
 		Assert.Equal(0f, g.reviewPanel.transform.localPosition.y);
 		World.Do("click Panel_Review close", "wait 1");
 		Assert.Equal("Main", Application.loadedLevelName);

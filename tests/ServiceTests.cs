@@ -103,7 +103,7 @@ public class ServiceTests
 		World.Do("key Escape", "wait 0.5");
 		Assert.Equal(2000, exit.transform.localPosition.x);
 		Application.quitRequested = false;
-		World.Do("key Escape", "click Panel_Exit exit");
+		World.Do("key Escape", "wait 0.3", "click Panel_Exit exit");
 		Assert.True(Application.quitRequested);
 		Application.quitRequested = false;
 		World.Do("click TitleManager gotoMain", "wait 1");
@@ -165,7 +165,7 @@ public class ServiceTests
 	public void UnpaidPurchaseFailsAndAPaidOneIsConsumedAddedSavedAndReportedOnce()
 	{
 		World.Load("Main");
-		World.Do("click Panel_UI buyRuby");
+		World.Do("click Panel_UI buyRuby", "wait 1");
 		Panel_Shop shop = World.Find<Panel_Shop>();
 		AndroidInAppPurchaseManager billing = AndroidInAppPurchaseManager.instance;
 		List<string> events = AndroidGoogleAnalytics.instance.events;
@@ -174,20 +174,21 @@ public class ServiceTests
 		PlayerPrefs.SetInt("firstBuy", 0);
 		events.Clear();
 
-		World.Do("click Panel_Shop buyRuby btn_1", "wait 0.5");
+		World.Do("click Panel_Shop buyRuby buy_1", "wait 0.5");
 		Assert.True(shop.isBuyFailed);
+		World.Refused("click Panel_Shop buyRubyComplete");
 		Assert.Equal(10, Vars.myRuby);
 		World.Do("click Panel_Shop hideFailed", "wait 0.5");
 
 		billing.TestPayNextPurchase();
-		World.Do("click Panel_Shop buyRuby btn_1", "wait 0.5");
+		World.Do("click Panel_Shop buyRuby buy_1", "wait 0.5");
 		Assert.True(shop.isBuyComplete);
 		Assert.Equal(32, Vars.myRuby);
 		Assert.Equal(32, PlayerPrefs.GetInt("myRuby"));
 		World.Do("click Panel_Shop hideComplete", "wait 0.5");
 
 		billing.TestPayNextPurchase();
-		World.Do("click Panel_Shop buyItem btn_1", "wait 0.5");
+		World.Do("click Panel_Shop btnClick btn_3", "click Panel_Shop buyItem buy_1", "wait 0.5");
 		Assert.Equal(11, Vars.myItem_0);
 		Assert.Equal(11, PlayerPrefs.GetInt("myItem_0"));
 		Assert.Empty(billing.inventory.purchases);
@@ -230,7 +231,7 @@ public class ServiceTests
 			Singleton<Levels>.Instance.Load();
 			World.Load("GamePlay");
 			Vars.playCount = 3;
-			World.Do("click GameManager exitLevel", "wait 1");
+			World.Do("wait 3.2", "key Escape", "click GameManager exitLevel", "wait 1");
 			Assert.Equal("Main", Application.loadedLevelName);
 			Assert.Equal(3, Vars.playCount);
 		}

@@ -36,15 +36,37 @@ public static class World
 
 	/// <summary>
 	/// Host commands (`touch X Y`, `click OBJECT FUNCTION [BUTTON]`, `key Escape`, `wait S`,
-	/// `peer …`), each followed by 0.1 s of frames, as the host runs them.
+	/// `peer …`), each followed by 0.1 s of frames, as the host runs them. Each click reaches a button.
 	/// </summary>
 	public static void Do(params string[] commands)
 	{
-		foreach (string c in commands)
+		foreach (string c in commands) Assert.DoesNotContain("no button sends", Run(c));
+	}
+
+	/// <summary>A click that no tappable button of the scene sends: the host refuses it.</summary>
+	public static void Refused(string click)
+	{
+		Assert.Contains("no button sends", Run(click));
+	}
+
+	/// <summary>The map's side menu opened, then its button that sends `function`.</summary>
+	public static void SideMenu(string function)
+	{
+		Do("click Panel_UI_Side openMenu", "wait 0.3", "click Panel_UI_Side " + function);
+	}
+
+	static string Run(string command)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
 		{
-			Program.Command(c.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+			Program.Command(command.Split(' ', StringSplitOptions.RemoveEmptyEntries));
 			Engine.Run(0.1f);
 		}
+		finally { Console.SetOut(console); }
+		return printed.ToString();
 	}
 
 	public static T Find<T>() where T : UnityEngine.Object
