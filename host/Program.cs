@@ -78,18 +78,13 @@ public static class Program {
 		return OnScreen(button.transform);
 	}
 
-	static bool Active (Transform t) {
-		for (; t != null; t = t.parent) if (!t.gameObject.activeSelf) return false;
-		return true;
-	}
-
 	// Inside the 768 x 1280 screen the UI is laid out for (widened by Vars.screenWid).
 	static bool OnScreen (Transform t) {
 		return InView(t) && Math.Abs(t.position.y) <= 660;
 	}
 	// Its x alone: a scroll list's panel (and the map's drag area) spans the list's whole length.
 	static bool InView (Transform t) {
-		return Active(t) && Math.Abs(t.position.x) <= 400 * Math.Max(1f, Vars.screenWid);
+		return t.gameObject.activeInHierarchy && Math.Abs(t.position.x) <= 400 * Math.Max(1f, Vars.screenWid);
 	}
 
 	static string Path (Component c) {
@@ -122,7 +117,7 @@ public static class Program {
 	// The loaded scene, the labels and sprites on screen (every active one with "all"), and the values a player sees.
 	static void Show (bool all) {
 		Console.WriteLine("scene " + Application.loadedLevelName);
-		Func<UIWidget, bool> seen = w => w.enabled && w.alpha > 0 && (all ? Active(w.transform) : OnScreen(w.transform));
+		Func<UIWidget, bool> seen = w => w.enabled && w.alpha > 0 && (all ? w.gameObject.activeInHierarchy : OnScreen(w.transform));
 		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => seen(l) && !string.IsNullOrEmpty(l.text)))
 			Console.WriteLine("  label " + Path(l) + ": " + l.text.Replace("\n", "\\n"));
 		List<UISprite> sprites = UnityEngine.Object.FindObjectsOfType(typeof(UISprite)).Cast<UISprite>().Where(s => seen(s) && !string.IsNullOrEmpty(s.spriteName)).ToList();
