@@ -1300,7 +1300,6 @@ public class GameManager : MonoBehaviour {
 			// points.
 			for(int i=0;i<num;i++)
 			{
-				mission.addScore(1000);
 				Bubble bubble = NGUITools.AddChild(effectPanle, bubblePrefab).GetComponent<Bubble>();
 				bubble.GetRandomColor();
 	    			bubble.transform.localPosition = GetShooterStartPosition();

@@ -201,7 +201,7 @@ public class PlayTests
 		World.Do("wait 8");
 		Panel_Win win = World.Find<Panel_Win>();
 		Assert.Equal(0f, win.transform.localPosition.y);
-		Assert.True(g.mission.score >= 300 + 2 * 1000);
+		Assert.Equal(300 + 2 * 1000, g.mission.score);
 		Assert.Equal(string.Format("{0:N0}", g.mission.score), win.scoreTxt.text);
 		Assert.True(win.star_3.enabled);
 		Assert.Equal(2, PlayerPrefs.GetInt("clearStage"));
