@@ -526,9 +526,9 @@ public class BattleManager : MonoBehaviour {
 
         Index idx = Misc.PositionToIndex(boundRect, shooter.transform.localPosition);
 
-        // If the target cell is already taken, the bubble steps back half a frame's move along its
-        // path and the index is recomputed.
-        if (_grid.Get(new Index(idx.row, idx.col)) != null)
+        // While the target cell is already taken, the bubble steps back half a frame's move along
+        // its path and the index is recomputed.
+        while (_grid.Get(new Index(idx.row, idx.col)) != null)
         {
             float newX = shooter.transform.localPosition.x - _dx / 2;
             float newY = shooter.transform.localPosition.y - _dy / 2;

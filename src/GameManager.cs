@@ -489,10 +489,9 @@ public class GameManager : MonoBehaviour {
 				}
 				else if((int)shooter.type < 9)
 				{
-					// If the snapped cell is already occupied, the shot is stepped back half a
-					// move and the cell is recomputed. The cell computed after this is not checked
-					// again.
-					if(_grid.Get(new Index(idx.row, idx.col)) != null)
+					// While the snapped cell is already occupied, the shot is stepped back half a
+					// move and the cell is recomputed.
+					while(_grid.Get(new Index(idx.row, idx.col)) != null)
 					{
 						float _x = shooter.transform.localPosition.x - _dx / 2;
 						float _y = shooter.transform.localPosition.y - _dy / 2;

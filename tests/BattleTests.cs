@@ -14,13 +14,15 @@ public class BattleTests
 		return int.Parse(m.Substring(6).Split(',')[0]);
 	}
 
-	// Into the battle scene, matched, and the round started on the opponent's roll of 5.
-	static BattleManager Match()
+	// Into the battle scene, matched, and the round started on the opponent's roll of 5, or on the
+	// roll that makes the level `level`.
+	static BattleManager Match(int level = 0)
 	{
 		World.Load("Battle");
 		Rtm.sent.Clear();
-		World.Do("click BattleManager autoMatch", "peer status connecting", "peer status active", "wait 1.5",
-			"peer send STAGE=5,KR,3,1,7,Kim,none", "wait 2");
+		World.Do("click BattleManager autoMatch", "peer status connecting", "peer status active", "wait 1.5");
+		int roll = level == 0 ? 5 : level - 900 - MyRoll();
+		World.Do("peer send STAGE=" + roll + ",KR,3,1,7,Kim,none", "wait 2");
 		return Battle;
 	}
 
@@ -203,5 +205,17 @@ public class BattleTests
 		Rtm.sent.Clear();
 		World.Do("peer send REMATCH", "wait 1.5");
 		Assert.StartsWith("STAGE=", Rtm.sent.Single());
+	}
+
+	[Fact]
+	public void AShotDeepInATakenCellStepsBackUntilItsCellIsFreeAndSendsThatCell()
+	{
+		// On level 940 this shot stops below and right of (2,8)'s centre; half a step back is still in (2,8).
+		BattleManager b = Match(940);
+		b.shooter.setImg(2);
+		Rtm.sent.Clear();
+		World.Do("touch 653.72 345.38", "wait 1.5");
+		Assert.Equal("PARKBUBBLE=3,8,2", Rtm.sent.Single());
+		Assert.Equal(Bubble.Type.Color4, b.GetComponent<BubbleGrid>().Get(2, 8).type);
 	}
 }

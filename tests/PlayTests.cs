@@ -264,6 +264,16 @@ public class PlayTests
 		Assert.Equal(0, g.mission.score);
 	}
 
+	[Fact]
+	public void AShotDeepInATakenCellStepsBackUntilItsCellIsFree()
+	{
+		// This shot stops below and right of (3,1)'s centre, and half a step back is still in (3,1).
+		GameManager g = Level("2 NONE 10 BUBBLE", "33333333333", "3333", "333", "33");
+		Shoot(g, 2, "touch 300 345.38");
+		Assert.Equal(Bubble.Type.Color3, Grid(g).Get(3, 1).type);
+		Assert.Equal(Bubble.Type.Color2, Grid(g).Get(4, 2).type);
+	}
+
 	[Theory]
 	[InlineData('1', true)]
 	[InlineData('<', false)]
