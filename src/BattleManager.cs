@@ -215,6 +215,7 @@ public class BattleManager : MonoBehaviour {
     {
         if (SA_Singleton<GooglePlayRTM>.instance.currentRoom.status != GP_RTM_RoomStatus.ROOM_STATUS_ACTIVE)
         {
+            Invoke("sendData", 1);
             return;
         }
         // The stage is rolled once per negotiation, in 0..37 because the int Range excludes its

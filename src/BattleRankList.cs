@@ -29,8 +29,8 @@ public class BattleRankList : MonoBehaviour {
 		}
 		
 		// The score packs two values: the last five digits carry flag data, and the leading digits
-		// are the points. 1234567 gives flag digits 34567 and 12 points. The score needs at least
-		// six digits.
+		// are the points. 1234567 gives flag digits 34567 and 12 points. With zero points the score
+		// holds only the five flag digits.
 		int flagInt = int.Parse ( score.ToString ().Substring (score.ToString ().Length - 5, 5) );
 		string flagbinary = System.Convert.ToString (flagInt, 2);
 		// The binary string is padded to an even length before being handed to BinaryToString.
@@ -41,7 +41,7 @@ public class BattleRankList : MonoBehaviour {
 		flag.spriteName = countryCode.ToLower() + "-hd";
 		
 		
-		int _point = int.Parse ( score.ToString ().Substring (0, score.ToString ().Length - 5) );
+		int _point = score / 100000;
 		pointTxt.text = "P." + _point.ToString ();
 		rankGrade.spriteName = Vars.getGrade (_point);
 
@@ -68,6 +68,7 @@ public class BattleRankList : MonoBehaviour {
 			if(www.error == null){
 				icon.mainTexture = (Texture)www.texture;
 			}
+			www.Dispose();
 		}
 		finally{}
 		yield return new WaitForSeconds(0.1f);

@@ -102,7 +102,7 @@ public class Bubble : MonoBehaviour
 
 	public void GetRandomColor()
 	{
-        int num = Random.Range (1, maxNormalColorType);
+        int num = Random.Range (1, maxNormalColorType + 1);
 		setImg (num);
 	}
 

@@ -92,6 +92,7 @@ public class Eff_ThunderBall : MonoBehaviour {
 	}
 	
 	void removeEff(){
+		CancelInvoke();
 		init();
 	}
 }

@@ -13,6 +13,7 @@ public class FriendBigList : MonoBehaviour {
 
 	private MenuManager manager;
 	private int stageNum;
+	private bool isResized;
 
 
 	public void init (List<string> ids, int stage, float xp) {
@@ -20,11 +21,13 @@ public class FriendBigList : MonoBehaviour {
 		foreach (Transform child in scroll.transform) {
 			Destroy(child.gameObject);
 		}
-		bg.width = (int) (bg.width * Vars.screenWid);
+		// The background and the close button are fitted to the screen on the first call only.
+		if (!isResized) bg.width = (int) (bg.width * Vars.screenWid);
 		// stage is zero-based, and the label shows it as one-based.
 		stageNum = stage + 1;
 		stageTxt.text = "LEVEL " + stageNum;
-		closeBtn.transform.localPosition = new Vector3(closeBtn.transform.localPosition.x * Vars.screenWid, closeBtn.transform.localPosition.y, 0);
+		if (!isResized) closeBtn.transform.localPosition = new Vector3(closeBtn.transform.localPosition.x * Vars.screenWid, closeBtn.transform.localPosition.y, 0);
+		isResized = true;
 		manager = GameObject.Find ("MenuManager").GetComponent<MenuManager> ();
 		scroll.GetComponent<UIPanel> ().baseClipRegion = new Vector4 (0, 0, 734 * Vars.screenWid, 200);
 		float iconXp = -300 * Vars.screenWid;

@@ -48,6 +48,7 @@ public class FriendIcon : MonoBehaviour {
 		WWW www = new WWW(imgUrl);
 		yield return www;
 		Img.mainTexture = (Texture)www.texture;
+		www.Dispose();
 	}
 
 	/// <summary>

@@ -1761,9 +1761,10 @@ public class GameManager : MonoBehaviour {
 		float _h = (f.y - Screen.height/2)*(1280f/Screen.height);
 		Vector3 pos = GetShooterStartPosition();
 		// HandleTouchEnded repeats this threshold so that a release in the dead zone does not
-		// fire. While continueType is non-zero a continue is pending, and firing stays blocked.
+		// fire. While continueType is non-zero a continue is pending, and once the game has ended,
+		// firing stays blocked.
 		if (_h >= pos.y + 100){
-			if(continueType == 0)
+			if(continueType == 0 && !gameEnd)
 			{
 				Singleton<AudioManager>.Instance.Play(Vars.sound.getSnd("snd_shoot"), 0.3f);
 				startFire();

@@ -650,7 +650,8 @@ public class MenuManager : MonoBehaviour
         {
             GPScore s = response[i];
             
-            if (s != null && s.playerId != SA_Singleton<GooglePlayManager>.instance.player.playerId && (int)s.score <= Vars.totalStage){
+            if (s != null && s.playerId != SA_Singleton<GooglePlayManager>.instance.player.playerId && (int)s.score <= Vars.totalStage
+                && SA_Singleton<GooglePlayManager>.instance.GetPlayerById(s.playerId) != null){
                 
                 // Players on the same stage share one icon, and each additional player is counted
                 // with addPlayer.

@@ -152,6 +152,7 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		icon.mainTexture = (Texture)www.texture;
+		www.Dispose();
 	}
 
 	/// <summary>

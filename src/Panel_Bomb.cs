@@ -78,8 +78,8 @@ public class Panel_Bomb : MonoBehaviour
 
 	public void checkEnable()
 	{
-		// The side menu badge shows whenever the skulls cover the next level's cost.
-		if (Vars.mySkull >= getCost ())
+		// The side menu badge shows whenever there is a next level and the skulls cover its cost.
+		if (getCost () > 0 && Vars.mySkull >= getCost ())
 		{
 			manager.sideMenu.isSkull = true;
 			manager.sideMenu.viewNew();

@@ -85,6 +85,7 @@ public class PlayerInfo : MonoBehaviour {
 		yield return www;
 
 		icon.mainTexture = www.texture;
+		www.Dispose();
 	}
 
 	string getCountryCode() {

@@ -94,7 +94,7 @@ public class BattleTests
 	public void B3_AWinIsSavedSubmittedAndTheRankingDecodesPointsGradeAndFlag()
 	{
 		World.Load("Main");
-		World.Do("peer score LEADERBOARD_ID_BATTLE p123456 Kim 719282");
+		World.Do("peer score LEADERBOARD_ID_BATTLE p123456 Kim 719282", "peer score LEADERBOARD_ID_BATTLE p654321 Lee 19282");
 		Vars.point = 1000;
 		int win = Vars.win;
 		Match();
@@ -105,6 +105,7 @@ public class BattleTests
 		BattleRankList[] rows = Battle.rankingPanel.transform.FindChild("Grid").Cast<Transform>().Select(t => t.GetComponent<BattleRankList>()).ToArray();
 		BattleRankList kim = rows.Single(r => r.nameTxt.text == "Kim"), me = rows.Single(r => r.pointTxt.text == "P.1002");
 		Assert.Equal(new[] { "P.7", "grade_1", "kr-hd" }, new[] { kim.pointTxt.text, kim.rankGrade.spriteName, kim.flag.spriteName });
+		Assert.Equal("P.0", rows.Single(r => r.nameTxt.text == "Lee").pointTxt.text);
 		Assert.Equal(new[] { "grade_5", Vars.countryCode.ToLower() + "-hd" }, new[] { me.rankGrade.spriteName, me.flag.spriteName });
 		Assert.Equal("rank_1", me.name);
 	}

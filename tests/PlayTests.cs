@@ -198,7 +198,9 @@ public class PlayTests
 		Vars.star[2] = Vars.score[2] = 0;
 		GameManager g = Level("2 SHOOT 3 BUBBLE", "....11.....");
 		Shoot(g, 1, "touch 374 900");
-		World.Do("wait 8");
+		// A tap above the cannon once the level is won fires nothing.
+		World.Do("touch 389 900", "wait 8");
+		Assert.False(g.isFire);
 		Panel_Win win = World.Find<Panel_Win>();
 		Assert.Equal(0f, win.transform.localPosition.y);
 		Assert.Equal(300 + 2 * 1000, g.mission.score);

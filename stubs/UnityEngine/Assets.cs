@@ -78,7 +78,7 @@ namespace UnityEngine
 	}
 
 	// Done at once: a file: URL finds the file; any other URL ends with an error. The texture is blank either way.
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public WWW(string url)
 		{
@@ -93,5 +93,8 @@ namespace UnityEngine
 
 		public string error { get; private set; }
 		public Texture2D texture { get; private set; }
+
+		// No native download is held here to release.
+		public void Dispose() { }
 	}
 }
