@@ -28,10 +28,8 @@ public class BattleTests
 
 	static Panel_BattleGameEnd End { get { return World.Find<Panel_BattleGameEnd>(); } }
 
-	// ---- one test a job ----
-
 	[Fact]
-	public void B1_MatchingTradesStagesAndBothPlayLevel900PlusBothRolls()
+	public void MatchingTradesStagesAndBothPlayLevel900PlusBothRolls()
 	{
 		World.Load("Main");
 		World.SideMenu("battle");
@@ -57,7 +55,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void B2_ParkedBubblesAreSentTheOpponentsShownAndOverflowEndsTheRound()
+	public void ParkedBubblesAreSentTheOpponentsShownAndOverflowEndsTheRound()
 	{
 		BattleManager b = Match();
 		// Two shots straight up: the second (or the first) hits a taken cell and steps back. Each sends
@@ -91,7 +89,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void B3_AWinIsSavedSubmittedAndTheRankingDecodesPointsGradeAndFlag()
+	public void AWinIsSavedSubmittedAndTheRankingDecodesPointsGradeAndFlag()
 	{
 		World.Load("Main");
 		World.Do("peer score LEADERBOARD_ID_BATTLE p123456 Kim 719282", "peer score LEADERBOARD_ID_BATTLE p654321 Lee 19282");
@@ -111,7 +109,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void B4_APeerLeavingOrDisconnectingMidRoundIsAWinAndExitLeavesTheRoom()
+	public void APeerLeavingOrDisconnectingMidRoundIsAWinAndExitLeavesTheRoom()
 	{
 		Match();
 		int win = Vars.win, point = Vars.point;
@@ -130,7 +128,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void B5_AnInvitationShowsThePopupNoDeclinesAndOkAcceptsInTheBattleScene()
+	public void AnInvitationShowsThePopupNoDeclinesAndOkAcceptsInTheBattleScene()
 	{
 		World.Load("Main");
 		World.Do("peer invite inv1 Kim");

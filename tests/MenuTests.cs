@@ -31,10 +31,8 @@ public class MenuTests
 		World.Do("wait 1");
 	}
 
-	// ---- one test a job ----
-
 	[Fact]
-	public void M1_MapShowsSavedLocksAndStarsAndATapOpensTheStagePanelWithItsGoals()
+	public void MapShowsSavedLocksAndStarsAndATapOpensTheStagePanelWithItsGoals()
 	{
 		Vars.clearStage = 3;
 		SaveStars(1, 3, 2, 1, 3, 2, 4, 0);
@@ -56,7 +54,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M2_PlaySpendsAHeartAndWithNoneThePopupLeadsToTheShopsHeartTab()
+	public void PlaySpendsAHeartAndWithNoneThePopupLeadsToTheShopsHeartTab()
 	{
 		Vars.clearStage = 0;
 		World.Load("Main");
@@ -79,7 +77,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M3_TheHeartClockCountsDownGivesHeartsBackAndShowsFullOrTheHeartsAboveIt()
+	public void TheHeartClockCountsDownGivesHeartsBackAndShowsFullOrTheHeartsAboveIt()
 	{
 		World.Load("Main");
 		UILabel time = World.Find<Panel_UI>().heartTime;
@@ -103,7 +101,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M4_TheRouletteSpinsStopsSavesItsPrizeAndOffersNoSecondSpinThatDay()
+	public void TheRouletteSpinsStopsSavesItsPrizeAndOffersNoSecondSpinThatDay()
 	{
 		Vars.dailyEvent = 0;
 		World.Load("Main");
@@ -121,7 +119,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M5_SkullsBuyBombLevelsAndTooFewOpenThePopupThatLeadsToTheSkullTab()
+	public void SkullsBuyBombLevelsAndTooFewOpenThePopupThatLeadsToTheSkullTab()
 	{
 		Vars.bombLevel = 0;
 		Vars.mySkull = 3;
@@ -140,7 +138,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M6_ShopTabsUnpaidBillingFailsAndRubiesBuyHeartsAndSkulls()
+	public void ShopTabsUnpaidBillingFailsAndRubiesBuyHeartsAndSkulls()
 	{
 		Vars.myRuby = 300;
 		World.Load("Main");
@@ -166,7 +164,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M7_QuestsShowTheirStagesStarsPayTheirRewardOnceAndOpenTheirStages()
+	public void QuestsShowTheirStagesStarsPayTheirRewardOnceAndOpenTheirStages()
 	{
 		PlayerPrefs.SetString("completeData", string.Concat(Enumerable.Repeat("0,", QuestData.questCount + 1)));
 		SaveStars(2, 3, 4, 3, 6, 3);
@@ -186,7 +184,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M8_UnlockedAchievementsAreListedAndEachRewardIsClaimedOnce()
+	public void UnlockedAchievementsAreListedAndEachRewardIsClaimedOnce()
 	{
 		Vars.achievementComplete = "ACHIEVEMENT_ID_10,ACHIEVEMENT_ID_19,";
 		World.Load("Main");
@@ -207,7 +205,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M9_LeaderboardPlayersStandAtTheirStagesAndAnIconListsThem()
+	public void LeaderboardPlayersStandAtTheirStagesAndAnIconListsThem()
 	{
 		World.Do("peer score LEADERBOARD_ID_STAGE p000120 Ann 120", "peer score LEADERBOARD_ID_STAGE p000121 Ben 120",
 			"peer score LEADERBOARD_ID_STAGE p000122 Cy 131");
@@ -226,7 +224,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M10_OptionsSaveMusicAndSoundOpenHelpMoreGamesAndSaveAndRefuseTestMode()
+	public void OptionsSaveMusicAndSoundOpenHelpMoreGamesAndSaveAndRefuseTestMode()
 	{
 		PlayerPrefs.SetInt("bgm", 1);
 		PlayerPrefs.SetInt("snd", 1);
@@ -251,7 +249,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M11_EscapeOpensAndClosesTheExitPopupAndTheSideMenuShowsItsNewBadge()
+	public void EscapeOpensAndClosesTheExitPopupAndTheSideMenuShowsItsNewBadge()
 	{
 		Vars.dailyEvent = 0;
 		World.Load("Main");
@@ -271,7 +269,7 @@ public class MenuTests
 		Application.quitRequested = false;
 	}
 
-	// ---- the rules the jobs rest on ----
+	// ---- the rules ----
 
 	[Fact]
 	public void HeartsRechargeByWholePeriodsKeepingTheRestAndStopAtTheCapKeepingHeartsAboveIt()

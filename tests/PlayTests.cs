@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Playing a level (G1-G10) through the host's GamePlay scene, then the rules those jobs rest on.
+/// Playing a level through the host's GamePlay scene, then the rules that play rests on.
 /// Most tests give the level a board of their own through Levels' fields, as the data file would.
 /// </summary>
 public class PlayTests
@@ -64,7 +64,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G1_AStageStartsWithItsBubblesItsMissionPopupAndItsTutorial()
+	public void AStageStartsWithItsBubblesItsMissionPopupAndItsTutorial()
 	{
 		Vars.stage = 3;
 		Singleton<Levels>.Instance.Load();
@@ -83,7 +83,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G2_ATouchAimsTheCannonAndTheShotBouncesOffTheWallIntoAHexCell()
+	public void ATouchAimsTheCannonAndTheShotBouncesOffTheWallIntoAHexCell()
 	{
 		GameManager g = Level("2 NONE 10 BUBBLE", "33333333333");
 		Bubble.Type next = g.next.type;
@@ -98,7 +98,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G3_ThreeOfAColourPopWhatHungFromThemFallsStarsLightAndTheCeilingDrops()
+	public void ThreeOfAColourPopWhatHungFromThemFallsStarsLightAndTheCeilingDrops()
 	{
 		GameManager g = Level("2 NONE 2 BUBBLE", "33333133333", "....1.....", "....2......");
 		Shoot(g, 1);
@@ -113,7 +113,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G4_AThunderBubbleClearsItsRowOfSkullLadybugAndRockCracksIceAndABombAtZeroOffersAContinue()
+	public void AThunderBubbleClearsItsRowOfSkullLadybugAndRockCracksIceAndABombAtZeroOffersAContinue()
 	{
 		Vars.clearStage = 0;
 		Vars.myRuby = 20;
@@ -141,7 +141,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G5_ItemsComeFromStockCancelWithARefundAndAreBoughtWithRubies()
+	public void ItemsComeFromStockCancelWithARefundAndAreBoughtWithRubies()
 	{
 		Vars.myItem_1 = 1;
 		Vars.myItem_2 = Vars.myItem_3 = 0;
@@ -164,7 +164,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G6_EachShotFillsTheBombGaugeAndAFullOneGivesABombOfTheBombLevel()
+	public void EachShotFillsTheBombGaugeAndAFullOneGivesABombOfTheBombLevel()
 	{
 		Vars.bombLevel = 12;
 		GameManager g = Level("2 NONE 10 BUBBLE", "12121212121");
@@ -180,7 +180,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G7_TheTimerWarnsAtTenSecondsAndEndsInTheContinueOffer()
+	public void TheTimerWarnsAtTenSecondsAndEndsInTheContinueOffer()
 	{
 		GameManager g = Level("2 TIMER 11 BUBBLE", "12121212121");
 		World.Do("wait 1.1");
@@ -192,7 +192,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G8_AWinPaysLeftoverMovesShowsScoreAndStarsAndSavesThemForTheMap()
+	public void AWinPaysLeftoverMovesShowsScoreAndStarsAndSavesThemForTheMap()
 	{
 		Vars.clearStage = 1;
 		Vars.star[2] = Vars.score[2] = 0;
@@ -215,7 +215,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G9_TooFewRubiesOfferTheContinueAgainAndDecliningItLeadsToTheLosePanelAndRetry()
+	public void TooFewRubiesOfferTheContinueAgainAndDecliningItLeadsToTheLosePanelAndRetry()
 	{
 		Vars.myRuby = 5;
 		GameManager g = Level("2 SHOOT 1 BUBBLE", "12121212121");
@@ -232,7 +232,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G10_EscapePausesOptionsAndTheShopOpenInGameAndStageFifteenAsksForAReview()
+	public void EscapePausesOptionsAndTheShopOpenInGameAndStageFifteenAsksForAReview()
 	{
 		Vars.playCount = 0;
 		Vars.myItem_0 = 0;

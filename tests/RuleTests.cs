@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules of the game's own code written for issue 3: grid, searches, level data, saved values, battle score.</summary>
+/// <summary>The rules of the game's own code: grid, searches, level data, saved values, battle score.</summary>
 public class RuleTests
 {
 	// ---- the hex grid (Misc) ----

@@ -35,7 +35,7 @@ public class ServiceTests
 		return File.ReadAllLines(file).First(l => l.StartsWith(key + ":")).Substring(key.Length + 1);
 	}
 
-	// ---- S: start, title, language ----
+	// ---- start, title, language ----
 
 	[Fact]
 	public void FirstSceneGoesToTitleOutsideKoreaAndAfterBothConsentsInKorea()
@@ -159,7 +159,7 @@ public class ServiceTests
 		Assert.Same(fm.font_en, fm.checkCharTexture(""));
 	}
 
-	// ---- V: services ----
+	// ---- services ----
 
 	[Fact]
 	public void UnpaidPurchaseFailsAndAPaidOneIsConsumedAddedSavedAndReportedOnce()
