@@ -175,9 +175,9 @@ public class BattleManager : MonoBehaviour {
         SA_Singleton<GooglePlayRTM>.instance.OpenInvitationInBoxUI();
     }
 
-    public void conneting()
+    public void connecting()
     {
-        Debug.Log("battleManager -- conneting");
+        Debug.Log("battleManager -- connecting");
 
         guestIcon.gameObject.SetActive(true);
         guestIcon.reset();
@@ -1253,7 +1253,7 @@ public class BattleManager : MonoBehaviour {
         if (isGamePlay)
         {
             isGamePlay = false;
-            if (Singleton<GPGS>.Instance.IsInterstisialsAdReady)
+            if (Singleton<GPGS>.Instance.IsInterstitialAdReady)
             {
                 SA_Singleton<AndroidAdMobController>.instance.ShowInterstitialAd();
             }

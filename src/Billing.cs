@@ -35,17 +35,17 @@ public class Billing : Singleton<Billing>{
 	}
 
 
-	public void onPuchasesComplete(string pid) {
-		Debug.Log("onPuchasesComplete---------- " + pid + " ------------------");
+	public void onPurchasesComplete(string pid) {
+		Debug.Log("onPurchasesComplete---------- " + pid + " ------------------");
 
 	}
 
-	public void onPuchasesSuccess(string pid) {
-		Debug.Log("onPuchasesError-------- " + pid + " ------------------");
+	public void onPurchasesSuccess(string pid) {
+		Debug.Log("onPurchasesError-------- " + pid + " ------------------");
 
 	}
-	public void onPuchasesError(string pid) {
-		Debug.Log("onPuchasesError-------- " + pid + " ------------------");
+	public void onPurchasesError(string pid) {
+		Debug.Log("onPurchasesError-------- " + pid + " ------------------");
 
 		GameObject.Find("Panel_Shop").SendMessage("viewFailed");
 

@@ -16,7 +16,7 @@ public class GPGS : Singleton<GPGS> {
 	public int viewRanking;
 	public GPLeaderBoard loadedLeaderBoard;
 
-	public bool IsInterstisialsAdReady {
+	public bool IsInterstitialAdReady {
 		get { return SA_Singleton<AndroidAdMobController>.instance.isInterstitialReady; }
 	}
 
@@ -103,7 +103,7 @@ public class GPGS : Singleton<GPGS> {
 	/// step 0 unlocks ACHIEVEMENT_ID_nn, more adds that many steps. A new unlock joins
 	/// Vars.achievementComplete so Panel_Reward offers its reward.
 	/// </summary>
-	public void unlockAchievmnet (int num, int step) {
+	public void unlockAchievement (int num, int step) {
 		string id = "ACHIEVEMENT_ID_" + num.ToString("00");
 		GooglePlayManager manager = SA_Singleton<GooglePlayManager>.instance;
 		GPAchievement achievement = manager.GetAchievement(id);
@@ -139,7 +139,7 @@ public class GPGS : Singleton<GPGS> {
 			return;
 		}
 		foreach (int num in nums) {
-			unlockAchievmnet(num, count);
+			unlockAchievement(num, count);
 		}
 	}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Joins the billing plug-in to Billing: a paid purchase is consumed, a consumed one reaches
-/// Billing.ConsumeSuccess, and a failed one Billing.onPuchasesError.
+/// Billing.ConsumeSuccess, and a failed one Billing.onPurchasesError.
 /// </summary>
 public static class GPaymnetManager {
 
@@ -30,7 +30,7 @@ public static class GPaymnetManager {
 		if (result.isSuccess) {
 			consume(result.productId);
 		} else {
-			Singleton<Billing>.Instance.onPuchasesError(result.productId);
+			Singleton<Billing>.Instance.onPurchasesError(result.productId);
 		}
 	}
 
@@ -38,7 +38,7 @@ public static class GPaymnetManager {
 		if (result.isSuccess) {
 			Singleton<Billing>.Instance.ConsumeSuccess(result.productId);
 		} else {
-			Singleton<Billing>.Instance.onPuchasesError(result.productId);
+			Singleton<Billing>.Instance.onPurchasesError(result.productId);
 		}
 	}
 }

@@ -209,16 +209,16 @@ public class GameManager : MonoBehaviour {
 		{
 			switch(gameUI.selectItemNum){
 			case 0:
-				Singleton<GPGS>.Instance.unlockAchievmnet(6, 0);
+				Singleton<GPGS>.Instance.unlockAchievement(6, 0);
 				break;
 			case 1 :
-				Singleton<GPGS>.Instance.unlockAchievmnet(7, 0);
+				Singleton<GPGS>.Instance.unlockAchievement(7, 0);
 				break;
 			case 2 :
-				Singleton<GPGS>.Instance.unlockAchievmnet(8, 0);
+				Singleton<GPGS>.Instance.unlockAchievement(8, 0);
 				break;
 			case 3 :
-				Singleton<GPGS>.Instance.unlockAchievmnet(9, 0);
+				Singleton<GPGS>.Instance.unlockAchievement(9, 0);
 				break;
 			}
 		}
@@ -1336,7 +1336,7 @@ public class GameManager : MonoBehaviour {
 			int num = mission.limitCount;
 			for(int i=0;i<num;i++)
 			{
-				mission.addTimeBouns();
+				mission.addTimeBonus();
 				mission.setLimit();
 				
 				Singleton<AudioManager>.Instance.Play(Vars.sound.getSnd("snd_star_1"), 0.2f);
@@ -2017,7 +2017,7 @@ public class GameManager : MonoBehaviour {
 		// ready. The skull count is saved only on the path with no ad.
 		if(Vars.playCount >= 3 && Vars.clearStage>=11)
 		{
-			if(!Singleton<GPGS>.Instance.IsInterstisialsAdReady)
+			if(!Singleton<GPGS>.Instance.IsInterstitialAdReady)
 			{
 				Vars.mySkull+=mission.getSkullCount;
 				PlayerPrefs.SetInt("mySkull", Vars.mySkull);

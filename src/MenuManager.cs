@@ -105,7 +105,7 @@ public class MenuManager : MonoBehaviour
 			GPGS instanceHack = Singleton<GPGS>.Instance;
 			instanceHack.submitScore();
 			if(Vars.clearStage == 99)
-				instanceHack.unlockAchievmnet(10, 0);
+				instanceHack.unlockAchievement(10, 0);
 		}
 
 		rewardPanel.SendMessage ("makeList");

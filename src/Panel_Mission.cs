@@ -151,7 +151,7 @@ public class Panel_Mission : MonoBehaviour {
 		
 		getSkull.text = getSkullCount.ToString();
 		
-		Singleton<GPGS>.Instance.unlockAchievmnet(11,0);
+		Singleton<GPGS>.Instance.unlockAchievement(11,0);
 	}
 	
 	public void addBugCount(){
@@ -266,7 +266,7 @@ public class Panel_Mission : MonoBehaviour {
 		starFill.fillAmount = (float)score/(float)starPoint_3;
 	}
 	
-	public void addTimeBouns(){
+	public void addTimeBonus(){
 		// Each call adds 300 to the bonus that timeBonusAdd later adds to the score.
 		timeBonus += 300;
 		timeBonusScoreTxt.text = "+"+timeBonus.ToString();

@@ -215,7 +215,7 @@ public class Panel_Shop : MonoBehaviour {
 		PlayerPrefs.SetInt("myRuby",Vars.myRuby);
 		hideLoading();
 
-		Singleton<GPGS>.Instance.unlockAchievmnet(5, 0);
+		Singleton<GPGS>.Instance.unlockAchievement(5, 0);
 	}
 
 	void checkHeart() {
@@ -261,7 +261,7 @@ public class Panel_Shop : MonoBehaviour {
 			Vars.maxHeart += 1;
 			PlayerPrefs.SetInt("myRuby",Vars.myRuby);
 			PlayerPrefs.SetInt("maxHeart",Vars.maxHeart);
-			Singleton<GPGS>.Instance.unlockAchievmnet(17, 0);
+			Singleton<GPGS>.Instance.unlockAchievement(17, 0);
 		} else {
 			if (manager != null) manager.notEnough("ruby");
 			if (gameManager != null) gameManager.notEnoughRuby();
@@ -334,7 +334,7 @@ public class Panel_Shop : MonoBehaviour {
 		PlayerPrefs.SetInt("myItem_3",Vars.myItem_3);
 		hideLoading();
 
-		Singleton<GPGS>.Instance.unlockAchievmnet(4, 0);
+		Singleton<GPGS>.Instance.unlockAchievement(4, 0);
 	}
 
 	void buyFailed () {

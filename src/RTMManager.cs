@@ -137,8 +137,8 @@ void OnRoomLeft(GP_RTM_Result package) {
 			}
 			isActive = false;
 			if( room.status == GP_RTM_RoomStatus.ROOM_STATUS_CONNECTING){
-				battlePanel.conneting();
-				Debug.Log("conneting");
+				battlePanel.connecting();
+				Debug.Log("connecting");
 			}
 		}
 	}
