@@ -360,7 +360,7 @@ public class BattleManager : MonoBehaviour {
         {
             for (int col = 0; col < GameConfig.cols; col++)
             {
-                int charType = Levels.bubbls[row, col];
+                int charType = Levels.bubbles[row, col];
 
                 if (charType != 0)
                 {
@@ -394,7 +394,7 @@ public class BattleManager : MonoBehaviour {
 
         next.GetRandomColorFromList(uniqueTypes);
 
-        if (bubblArrangeCheck())
+        if (bubbleArrangeCheck())
         {
         }
 
@@ -807,7 +807,7 @@ public class BattleManager : MonoBehaviour {
 
         List<Index> res = new List<Index>();
         // Recomputed during the scan as the last remaining bubble in row-major order, so it is the
-        // lowest-drawn survivor used by WinOrLose and bubblArrangeCheck.
+        // lowest-drawn survivor used by WinOrLose and bubbleArrangeCheck.
         lastBubble = null;
         for (int row = 0; row < GameConfig.rows; row++)
         {
@@ -917,7 +917,7 @@ public class BattleManager : MonoBehaviour {
 
     void resetShooter() {
 
-        if (bubblArrangeCheck())
+        if (bubbleArrangeCheck())
         {
         }
 
@@ -961,7 +961,7 @@ public class BattleManager : MonoBehaviour {
     /// example, radius 30 and row 4 give about 107.8. The rect is only ever lowered, never raised,
     /// and the method always returns false.
     /// </summary>
-    bool bubblArrangeCheck() {
+    bool bubbleArrangeCheck() {
         if (lastBubble != null)
         {
             string[] tempSplit = lastBubble.name.Split("_"[0]);

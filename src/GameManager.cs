@@ -139,7 +139,7 @@ public class GameManager : MonoBehaviour {
 
 		makeLevel();
 
-		if(bubblArrangeCheck())
+		if(bubbleArrangeCheck())
 		{
 		}
 		
@@ -170,7 +170,7 @@ public class GameManager : MonoBehaviour {
 		{
 			for (int j = 0; j < GameConfig.cols; j++)
 			{
-				int val = Levels.bubbls[i,j];
+				int val = Levels.bubbles[i,j];
 
 				if(val != 0)
 				{
@@ -635,7 +635,7 @@ public class GameManager : MonoBehaviour {
 
 	void resetShooter()
 	{
-		if(bubblArrangeCheck())
+		if(bubbleArrangeCheck())
 		{
 		}
 		checkBubbleBombCount();
@@ -698,7 +698,7 @@ public class GameManager : MonoBehaviour {
 		next.setImg(temp);
 	}
 
-	bool bubblArrangeCheck()
+	bool bubbleArrangeCheck()
 	{
 		if(lastBubble != null)
 		{

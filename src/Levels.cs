@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class Levels : MonoBehaviour
 {
-	public static int[,] bubbls = new int[GameConfig.rows, GameConfig.cols];
+	public static int[,] bubbles = new int[GameConfig.rows, GameConfig.cols];
 	public static int totalLine;
 	// JSON arrays for JsonMapper.ToObject: ["SHOOT",30,"BUG"] and [1000,2000,3000].
 	public static string mission;
@@ -22,7 +22,7 @@ public class Levels : MonoBehaviour
 
 	public void Load()
 	{
-		bubbls = new int[GameConfig.rows, GameConfig.cols];
+		bubbles = new int[GameConfig.rows, GameConfig.cols];
 		totalLine = 0;
 		bubbleCount = 0;
 		ladybugCount = 0;
@@ -44,7 +44,7 @@ public class Levels : MonoBehaviour
 			for (int col = 0; col < lines[i].Length; col++)
 			{
 				int val = cellValue(lines[i][col]);
-				bubbls[totalLine, col] = val;
+				bubbles[totalLine, col] = val;
 				if (val == 15)
 				{
 					ladybugCount++;

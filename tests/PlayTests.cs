@@ -27,14 +27,14 @@ public class PlayTests
 		Vars.stage = int.Parse(h[0]);
 		Levels.mission = "[\"" + h[1] + "\"," + h[2] + ",\"" + h[3] + "\"]";
 		Levels.star = "[100,200,300]";
-		Levels.bubbls = new int[GameConfig.rows, GameConfig.cols];
+		Levels.bubbles = new int[GameConfig.rows, GameConfig.cols];
 		Levels.totalLine = rows.Length;
 		Levels.bubbleCount = Levels.ladybugCount = 0;
 		for (int r = 0; r < rows.Length; r++)
 			for (int c = 0; c < rows[r].Length; c++)
 			{
 				int v = (int)cell.Invoke(null, new object[] { rows[r][c] });
-				Levels.bubbls[r, c] = v;
+				Levels.bubbles[r, c] = v;
 				if (v != 0) Levels.bubbleCount++;
 				if (v == 15) Levels.ladybugCount++;
 			}
@@ -118,7 +118,7 @@ public class PlayTests
 		Vars.clearStage = 0;
 		Vars.myRuby = 20;
 		Define("2 NONE 10 BUBBLE", "3333333333", "SLAKT.....");
-		Levels.bubbls[0, 10] = 1023;
+		Levels.bubbles[0, 10] = 1023;
 		GameManager g = Start();
 		BubbleGrid grid = Grid(g);
 		Shoot(g, 2);
