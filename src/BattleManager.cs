@@ -1015,7 +1015,7 @@ public class BattleManager : MonoBehaviour {
         }
     }
 
-    public void winCallback(bool yn = false) {
+    public void winCallback(bool fullGame = false) {
         // Guards against ending twice, for example a local win and a peer-left event in the same
         // round.
         if (_gameEnd)
@@ -1031,7 +1031,7 @@ public class BattleManager : MonoBehaviour {
 
         Singleton<AudioManager>.Instance.PlayMusic(Vars.sound.getSnd("bgm_main"), 0.5f);
         
-        if (yn)
+        if (fullGame)
         {
             isFullGame = true;
             gameEndPanel.SendMessage("win2");
@@ -1050,7 +1050,7 @@ public class BattleManager : MonoBehaviour {
         gameEndPanel.animation.Play("PanelUp");
     }
 
-    public void loseCallback(bool yn = false) {
+    public void loseCallback(bool fullGame = false) {
         if (_gameEnd)
         {
             return;
@@ -1201,12 +1201,12 @@ public class BattleManager : MonoBehaviour {
         shootingAngle = Mathf.Atan2(y - pos.y, x - pos.x) * Mathf.Rad2Deg;
 		shootingAngle = Mathf.Clamp(shootingAngle, GameConfig.shootingMinAngle, 180 - GameConfig.shootingMinAngle);
         // The cannon sprite rotates relative to vertical and is kept within ±70.5°.
-        float rots = shootingAngle - 90;
+        float cannonAngle = shootingAngle - 90;
 
-        if (rots > 70.5f) rots = 70.5f;
-        if (rots < -70.5f) rots = -70.5f;
+        if (cannonAngle > 70.5f) cannonAngle = 70.5f;
+        if (cannonAngle < -70.5f) cannonAngle = -70.5f;
 
-        cannon.setAngle(rots);
+        cannon.setAngle(cannonAngle);
 	}
 	
 	public void HandleTouchEnded(Finger f) {

@@ -108,8 +108,8 @@ public class CannonScript : MonoBehaviour {
 	{
 		// Rows are scanned from the bottom up, and the first bubble in range returns true.
 		for (int row = GameConfig.rows - 1; row >= 0; row--) {
-			for (int collumn = 0; collumn < GameConfig.cols; collumn++) {
-				Bubble otherBubble = _grid.Get (row, collumn);
+			for (int column = 0; column < GameConfig.cols; column++) {
+				Bubble otherBubble = _grid.Get (row, column);
 				if (otherBubble != null) {
 					Vector3 otherPos = otherBubble.transform.localPosition;
 					if (IsCloseEnough (shooterPosition, otherPos, epsilon)) {

@@ -123,20 +123,20 @@ public class FontManager : MonoBehaviour
 			return font_en;
 		}
 		
-		string chec = str.Substring(0, 1);
+		string firstChar = str.Substring(0, 1);
 		
 		CharacterInfo info = new CharacterInfo();		
 		
-		char c = chec.ToCharArray()[0];
+		char c = firstChar.ToCharArray()[0];
 		
 		// Glyphs must be requested before GetCharacterInfo can report them. A zero-size glyph
 		// counts as missing, so the next font is tried.
-		font_kr.RequestCharactersInTexture(chec);
+		font_kr.RequestCharactersInTexture(firstChar);
 		if(font_kr.GetCharacterInfo(c, out info) && info.vert.width != 0 && info.vert.height != 0) {
 			return font_kr;
 		}
 		else {
-			font_jp.RequestCharactersInTexture(chec);
+			font_jp.RequestCharactersInTexture(firstChar);
 			if(font_jp.GetCharacterInfo(c, out info) && info.vert.width != 0 && info.vert.height != 0) {
 				return font_jp;
 			}

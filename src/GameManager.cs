@@ -1743,16 +1743,16 @@ public class GameManager : MonoBehaviour {
 			_shootingAngle = Mathf.Clamp(_shootingAngle, 0 + GameConfig.shootingMinAngle, 180 - GameConfig.shootingMinAngle);
 			// The cannon sprite takes an angle relative to straight up, so 90 is subtracted, and
 			// the result is held to plus or minus 70.5 degrees.
-			float __shootingAngle = _shootingAngle - 90;
-			if(__shootingAngle > 70.5f)
+			float cannonAngle = _shootingAngle - 90;
+			if(cannonAngle > 70.5f)
 			{
-				__shootingAngle = 70.5f;
+				cannonAngle = 70.5f;
 			}
-			if(__shootingAngle < -70.5f)
+			if(cannonAngle < -70.5f)
 			{
-				__shootingAngle = -70.5f;
+				cannonAngle = -70.5f;
 			}
-			cannon.setAngle(__shootingAngle);
+			cannon.setAngle(cannonAngle);
 		}
 	}
 		

@@ -51,8 +51,8 @@ public class MenuManager : MonoBehaviour
 	void Awake(){
 		if(Vars.screenWid == 0){
 			Singleton<LoadVars>.Instance.Init();
-			GameObject bellNode = (GameObject)Instantiate(Resources.Load("soundSource", typeof(GameObject)));
-			bellNode.name = "soundSource";
+			GameObject soundSource = (GameObject)Instantiate(Resources.Load("soundSource", typeof(GameObject)));
+			soundSource.name = "soundSource";
 		}
 	}
 
@@ -70,12 +70,12 @@ public class MenuManager : MonoBehaviour
         // untouched and totalStar at zero.
         if (strGetStar.Length >= 2)
         {
-            string[] strStart = strGetStar.Split(new Char[] { "," [0] });
+            string[] stars = strGetStar.Split(new Char[] { "," [0] });
 
-            for (int i = 1; i < strStart.Length - 1; i++)
+            for (int i = 1; i < stars.Length - 1; i++)
             {
-                Vars.star[i] = int.Parse(strStart[i]);
-                Vars.totalStar += int.Parse(strStart[i]);
+                Vars.star[i] = int.Parse(stars[i]);
+                Vars.totalStar += int.Parse(stars[i]);
 
             }
         }
@@ -102,10 +102,10 @@ public class MenuManager : MonoBehaviour
 		}
 
 		if (GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED) {
-			GPGS instanceHack = Singleton<GPGS>.Instance;
-			instanceHack.submitScore();
+			GPGS gpgs = Singleton<GPGS>.Instance;
+			gpgs.submitScore();
 			if(Vars.clearStage == 99)
-				instanceHack.unlockAchievement(10, 0);
+				gpgs.unlockAchievement(10, 0);
 		}
 
 		rewardPanel.SendMessage ("makeList");
@@ -354,10 +354,10 @@ public class MenuManager : MonoBehaviour
 		return mapPanel;
 	}
 
-	public void notEnough (string num)
+	public void notEnough (string kind)
 	{
 		isNotEnough = true;
-		notEnoughPanel.SendMessage ("init", num, SendMessageOptions.DontRequireReceiver);
+		notEnoughPanel.SendMessage ("init", kind, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public void closeNotEnough ()
@@ -591,21 +591,21 @@ public class MenuManager : MonoBehaviour
         child.transform.localPosition = getIconPosition(Vars.clearStage + 1);
 		child.transform.localScale = new Vector3 (1.2f, 1.2f, 1);
 
-        GooglePlayerTemplate templete = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(SA_Singleton<GooglePlayManager>.instance.player.playerId);
+        GooglePlayerTemplate template = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(SA_Singleton<GooglePlayManager>.instance.player.playerId);
 
         //내것도 없을수가 있나..?
-        if (templete == null)
+        if (template == null)
             return;
 
-        if (templete.hasIconImage){
-            child.GetComponent<FriendIcon>().loadImg(templete.iconImageUrl, templete.playerId, Vars.clearStage);
+        if (template.hasIconImage){
+            child.GetComponent<FriendIcon>().loadImg(template.iconImageUrl, template.playerId, Vars.clearStage);
         }else{
 
             // With no profile image, the last six digits of the player id pick one of 23 fallback
             // icons, so a player always gets the same one.
-            int ra = (int.Parse(templete.playerId.Substring(templete.playerId.Length - 6, 6)) % 23);
+            int randNum = (int.Parse(template.playerId.Substring(template.playerId.Length - 6, 6)) % 23);
 
-            child.GetComponent<FriendIcon>().loadRandomImg(randomIcons[ra], templete.playerId, Vars.clearStage);
+            child.GetComponent<FriendIcon>().loadRandomImg(randomIcons[randNum], template.playerId, Vars.clearStage);
         }
         child.GetComponent<FriendIcon>().isMy();
         child.GetComponent<FriendIcon>().isMy();
@@ -657,32 +657,32 @@ public class MenuManager : MonoBehaviour
                 // with addPlayer.
                 if (friendBtns.transform.FindChild("Friend_" + (int)s.score))
                 {
-                    GameObject chi = friendBtns.transform.FindChild("Friend_" + (int)s.score).gameObject;
-                    GooglePlayerTemplate templete = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(s.playerId);
+                    GameObject icon = friendBtns.transform.FindChild("Friend_" + (int)s.score).gameObject;
+                    GooglePlayerTemplate template = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(s.playerId);
                     
-                    if (templete.hasIconImage){
-                        chi.GetComponent<FriendIcon>().loadImg(templete.iconImageUrl, templete.playerId, (int)s.score);
+                    if (template.hasIconImage){
+                        icon.GetComponent<FriendIcon>().loadImg(template.iconImageUrl, template.playerId, (int)s.score);
                     }else{
-                        int ra = (int.Parse(s.playerId.Substring(s.playerId.Length - 6, 6)) % 23);
+                        int randNum = (int.Parse(s.playerId.Substring(s.playerId.Length - 6, 6)) % 23);
 
-                        chi.GetComponent<FriendIcon>().loadRandomImg(randomIcons[ra], templete.playerId, (int)s.score);
+                        icon.GetComponent<FriendIcon>().loadRandomImg(randomIcons[randNum], template.playerId, (int)s.score);
                     }
 
-                    chi.GetComponent<FriendIcon>().addPlayer();
+                    icon.GetComponent<FriendIcon>().addPlayer();
                 }else{
-                    GooglePlayerTemplate templete = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(s.playerId);
+                    GooglePlayerTemplate template = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(s.playerId);
                     GameObject child = NGUITools.AddChild(friendBtns, friendIcon);
                     
                     child.name = "Friend_" + (int)s.score;
                     child.transform.localPosition = getIconPosition((int)s.score + 1);
 					child.transform.localScale = new Vector3 (1.2f, 1.2f, 1);
 
-                    if (templete.hasIconImage){
-                        child.GetComponent<FriendIcon>().loadImg(templete.iconImageUrl, templete.playerId, (int)s.score);
+                    if (template.hasIconImage){
+                        child.GetComponent<FriendIcon>().loadImg(template.iconImageUrl, template.playerId, (int)s.score);
                     }else{
-                        int ra = (int.Parse(s.playerId.Substring(s.playerId.Length - 6, 6)) % 23);
+                        int randNum = (int.Parse(s.playerId.Substring(s.playerId.Length - 6, 6)) % 23);
 
-                        child.GetComponent<FriendIcon>().loadRandomImg(randomIcons[ra], templete.playerId, (int)s.score);
+                        child.GetComponent<FriendIcon>().loadRandomImg(randomIcons[randNum], template.playerId, (int)s.score);
                     }
                 }
             }

@@ -14,7 +14,7 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 	/// Counts the local replay tap and the opponent's rematch request. The round restarts when both
 	/// have happened, in either order.
 	/// </summary>
-	int rematcnCount = 0;
+	int rematchCount = 0;
 
 	public UISprite flag;
 	public UITexture icon;
@@ -45,7 +45,7 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 	/// A two-point win. win1 is the one-point version. A loss adds no points.
 	/// </summary>
 	void win2 () {
-		rematcnCount = 0;
+		rematchCount = 0;
 		replayBtn.GetComponent<BoxCollider> ().enabled = true;
 		resultTxt.text = "WIN";
 		winLose.spriteName =  "text_22";
@@ -61,7 +61,7 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 		addPoint.text = "+2";
 	}
 	void win1 () {
-		rematcnCount = 0;
+		rematchCount = 0;
 		replayBtn.GetComponent<BoxCollider> ().enabled = true;
 		resultTxt.text = "WIN";
 		winLose.spriteName =  "text_22";
@@ -77,7 +77,7 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 		addPoint.text = "+1";
 	}
 	void lose () {
-		rematcnCount = 0;
+		rematchCount = 0;
 		replayBtn.GetComponent<BoxCollider> ().enabled = true;
 		resultTxt.text = "LOSE";
 		winLose.spriteName =  "text_23";
@@ -100,18 +100,18 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 	/// game.
 	/// </summary>
 	void exit () {
-		rematcnCount = 0;
+		rematchCount = 0;
 		replayBtn.GetComponent<BoxCollider> ().enabled = true;
 		// PanelDown plays before downMotionEnd leaves the room.
 		animation.Play ("PanelDown");
 	}
 
 	void replay () {
-		rematcnCount ++;
+		rematchCount ++;
 		manager.revenge ();
 		// The replay button is disabled after one tap so the local side counts only once.
 		replayBtn.GetComponent<BoxCollider> ().enabled = false;
-		if (rematcnCount == 2) {
+		if (rematchCount == 2) {
 			transform.localPosition = new Vector3(0, -2000, 0);
 			manager.resetGrid ();
 			manager.guestPanel.init ();
@@ -121,9 +121,9 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 	}
 
 	void reMatch (){
-		rematcnCount ++;
+		rematchCount ++;
 		requestRematch.SetActive (true);
-		if (rematcnCount == 2) {
+		if (rematchCount == 2) {
 			transform.localPosition = new Vector3(0, -2000, 0);
 			manager.resetGrid ();
 			manager.guestPanel.init ();

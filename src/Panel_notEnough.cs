@@ -18,7 +18,7 @@ public class Panel_notEnough : MonoBehaviour {
 	public GameObject[] repos;
 	public UILabel[] labels;
 	bool isBuyRuby;
-	string menuNum="null";
+	string menuKind="null";
 	
 	void Start(){
 		if(Vars.fontManager!=null){
@@ -33,27 +33,27 @@ public class Panel_notEnough : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The kind is matched with Contains, so "ruby", "skull" or "heart" anywhere in num selects it.
+	/// The kind is matched with Contains, so "ruby", "skull" or "heart" anywhere in kind selects it.
 	/// Any other value leaves the previous sprite and texts in place.
 	/// </summary>
-	public void init(string num){
+	public void init(string kind){
 
 		isBuyRuby=false;
-		menuNum=num;
+		menuKind=kind;
 		transform.localPosition=new Vector3(0,0,0);
-		if (menuNum.Contains("ruby")) {
+		if (menuKind.Contains("ruby")) {
 			img.spriteName="bubble_rubyl_big";
 			labels[0].text=Vars.fontManager.rang["notEnough"];
 			labels[1].text=Vars.fontManager.rang["notScript"];
 			labels[2].text=Vars.fontManager.rang["notbuygold"];
 			
-		} else if (menuNum.Contains("skull")) {
+		} else if (menuKind.Contains("skull")) {
 			img.spriteName="bubble_skull_big";
 			labels[0].text=Vars.fontManager.rang["notEnoughSkull"];
 			labels[1].text=Vars.fontManager.rang["notScriptSkull"];
 			labels[2].text=Vars.fontManager.rang["buySkull"];
 			
-		} else if (menuNum.Contains("heart")) {
+		} else if (menuKind.Contains("heart")) {
 			img.spriteName="bubble_heart_big";
 			labels[0].text=Vars.fontManager.rang["notEnoughHeart"];
 			labels[1].text=Vars.fontManager.rang["notScriptHeart"];
@@ -67,14 +67,14 @@ public class Panel_notEnough : MonoBehaviour {
 		Singleton<AudioManager>.Instance.Play(Vars.sound.getSnd("snd_btn"),0.3f);
 		
 		popup.animation.Play("Exit_Out");
-		// Each check is separate, so a num containing two keywords runs both shop routes.
-		if (menuNum.Contains("ruby")) {
+		// Each check is separate, so a kind containing two keywords runs both shop routes.
+		if (menuKind.Contains("ruby")) {
 			buyRuby();
 		}
-		if (menuNum.Contains("skull")) {
+		if (menuKind.Contains("skull")) {
 			buySkull();
 		}
-		if (menuNum.Contains("heart")) {
+		if (menuKind.Contains("heart")) {
 			buyHeart();
 		}
 		// The 0.3 second delay lets Exit_Out play before the panel is moved away.

@@ -25,7 +25,7 @@ public class QuestList : MonoBehaviour {
 	int stage_2;
 	int stage_3;
 	int goToStage;
-	string rewardTyep = string.Empty;
+	string rewardType = string.Empty;
 	int count;
 
 	public void init (int num) {
@@ -38,20 +38,20 @@ public class QuestList : MonoBehaviour {
 
 		// The reward has the form "type_count", e.g. "gold_100" gives type "gold" and count 100. A
 		// missing "_" or a non-numeric count throws here.
-		string[] rewardType = reward.Split ("_"[0]);
-		rewardTyep = rewardType[0];
-		count = int.Parse (rewardType[1]);
+		string[] rewardParts = reward.Split ("_"[0]);
+		rewardType = rewardParts[0];
+		count = int.Parse (rewardParts[1]);
 
-		if(rewardType[0].Contains("gold")) rewardImg.spriteName = "reward_5";
-		if(rewardType[0].Contains("guide")) rewardImg.spriteName = "reward_2";
-		if(rewardType[0].Contains("fire")) rewardImg.spriteName = "reward_3";
-		if(rewardType[0].Contains("rain")) rewardImg.spriteName = "reward_1";
-		if(rewardType[0].Contains("thunder")) rewardImg.spriteName = "reward_4";
+		if(rewardParts[0].Contains("gold")) rewardImg.spriteName = "reward_5";
+		if(rewardParts[0].Contains("guide")) rewardImg.spriteName = "reward_2";
+		if(rewardParts[0].Contains("fire")) rewardImg.spriteName = "reward_3";
+		if(rewardParts[0].Contains("rain")) rewardImg.spriteName = "reward_1";
+		if(rewardParts[0].Contains("thunder")) rewardImg.spriteName = "reward_4";
 
 		// Count sprites exist only for 1, 2 and 3, and the last matching check wins.
-		if(rewardType[1].Contains("1")) rewardCount.spriteName = "text_27";
-		if(rewardType[1].Contains("2")) rewardCount.spriteName = "text_28";
-		if(rewardType[1].Contains("3")) rewardCount.spriteName = "text_29";
+		if(rewardParts[1].Contains("1")) rewardCount.spriteName = "text_27";
+		if(rewardParts[1].Contains("2")) rewardCount.spriteName = "text_28";
+		if(rewardParts[1].Contains("3")) rewardCount.spriteName = "text_29";
 
 
 		rewardImg.GetComponent<UIButtonMessage>().enabled = false;
@@ -138,23 +138,23 @@ public class QuestList : MonoBehaviour {
 		rewardImg.GetComponent<UIButtonMessage>().enabled = false;
 
 		// The reward type decides which saved counter grows by count.
-		if(rewardTyep.Contains("gold")) {
+		if(rewardType.Contains("gold")) {
 			Vars.myRuby += count;
 			PlayerPrefs.SetInt("myRuby",Vars.myRuby);
 			}
-		if(rewardTyep.Contains("guide")) {
+		if(rewardType.Contains("guide")) {
 			Vars.myItem_0 += count;
 			PlayerPrefs.SetInt("myItem_0",Vars.myItem_0);
 		}
-		if(rewardTyep.Contains("rain")) {
+		if(rewardType.Contains("rain")) {
 			Vars.myItem_1 += count;
 			PlayerPrefs.SetInt("myItem_1",Vars.myItem_1);
 		}
-		if(rewardTyep.Contains("fire")) {
+		if(rewardType.Contains("fire")) {
 			Vars.myItem_2 += count;
 			PlayerPrefs.SetInt("myItem_2",Vars.myItem_2);
 		}
-		if(rewardTyep.Contains("thunder")) {
+		if(rewardType.Contains("thunder")) {
 			Vars.myItem_3 += count;
 			PlayerPrefs.SetInt("myItem_3",Vars.myItem_3);
 		}

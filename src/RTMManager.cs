@@ -55,14 +55,14 @@ public class RTMManager : MonoBehaviour {
 		
 	}
 
-	void OnInvite(GP_Invite invitationId) {
+	void OnInvite(GP_Invite invite) {
 		Debug.Log ("----------------------------------------------------------");
 		Debug.Log ("----------------------------------------------------------");
 		Debug.Log ("----------------------------------------------------------");
 		Debug.Log ("----------------------------------------------------------");
 		Debug.Log ("----------------------------------------------------------");
 		Debug.Log ("OnInvite");
-		this.inviteId = invitationId.Id;
+		this.inviteId = invite.Id;
 		
 		AndroidDialog dialog = AndroidDialog.Create ("초대", "친구로부터 초대를 받았습니다.", "게임하기", "Open Inbox");
 		dialog.OnComplete += OnInvDialogComplete;
@@ -165,8 +165,8 @@ void OnRoomLeft(GP_RTM_Result package) {
 	
 	void OnGCDataReceived(GP_RTM_Network_Package package) {
 		System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
-		string date = textConverter.GetString(package.buffer);
-		Debug.Log("DataReceived!!  date:" + date + " sender:" + name);
+		string data = textConverter.GetString(package.buffer);
+		Debug.Log("DataReceived!!  data:" + data + " sender:" + name);
 
 		// Messages that arrive while the room is not active are dropped.
 		if( SA_Singleton<GooglePlayRTM>.instance.currentRoom.status != GP_RTM_RoomStatus.ROOM_STATUS_ACTIVE ) return;
@@ -174,21 +174,21 @@ void OnRoomLeft(GP_RTM_Result package) {
 		// Matching uses Contains in this order, so a message holding several keywords takes the
 		// first branch. The value is the text between the first and second '=', so "STAGE=5" gives
 		// "5".
-		if( date.Contains("STAGE")){
-			string[] buff_stage = date.Split('=');
+		if( data.Contains("STAGE")){
+			string[] buff_stage = data.Split('=');
 			if( buff_stage.Length > 1 ){
 				battlePanel.startPlay(buff_stage[1]);
 			}
-		}else if( date.Contains("GAMEEND")){
+		}else if( data.Contains("GAMEEND")){
 			battlePanel.loseCallback(true);
-		}else if( date.Contains("GAMELOSE")){
+		}else if( data.Contains("GAMELOSE")){
 			battlePanel.winCallback(true);
-		}else if( date.Contains("PARKBUBBLE")){
-			string[] buff_p = date.Split('=');
+		}else if( data.Contains("PARKBUBBLE")){
+			string[] buff_p = data.Split('=');
 			if( buff_p.Length > 1 ){
 				battlePanel.guestMatch(buff_p[1]);
 			}
-		}else if( date.Contains("REMATCH")){
+		}else if( data.Contains("REMATCH")){
 			battlePanel.requestRevenge();
 		}
 		

@@ -13,15 +13,15 @@ public class StageBtn : MonoBehaviour {
     private bool isLocked = true;
 	
     /// <summary>
-    /// Passing isLock false puts the button in its locked state (isLocked true); passing true makes
+    /// Passing isUnlocked false puts the button in its locked state (isLocked true); passing true makes
     /// it selectable.
     /// </summary>
-    public void setStageBtn( bool isLock, int starCount, int stageNum, MenuManager obj) {
+    public void setStageBtn( bool isUnlocked, int starCount, int stageNum, MenuManager menuManager) {
 		
-	    manager = obj;
+	    manager = menuManager;
         stage = stageNum;
 
-        if (!isLock) {
+        if (!isUnlocked) {
             starImg.enabled = false;
             stageTxt.enabled = false;
 
