@@ -529,7 +529,7 @@ public class BattleManager : MonoBehaviour {
 
         // While the target cell is already taken, the bubble steps back half a frame's move along
         // its path and the index is recomputed.
-        while (_grid.Get(new Index(idx.row, idx.col)) != null)
+        while (_grid.Get(idx) != null)
         {
             float newX = shooter.transform.localPosition.x - _dx / 2;
             float newY = shooter.transform.localPosition.y - _dy / 2;

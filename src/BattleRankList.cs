@@ -54,23 +54,18 @@ public class BattleRankList : MonoBehaviour {
 				// The last six characters of playerId must be digits. Modulo 23 plus 1 gives
 				// icon/unknown_1 to unknown_23.
 				int  iconRandNum = int.Parse ( playerId.Substring (playerId.Length-6, 6) ) % 23;
-				int rand = iconRandNum + 1;
-				Texture _tex = (Texture)Resources.Load("icon/unknown_" + rand , typeof(Texture));
-				icon.mainTexture = _tex;	
+				icon.mainTexture = (Texture)Resources.Load("icon/unknown_" + (iconRandNum + 1) , typeof(Texture));
 			}
 		}
 	}
 
 	IEnumerator setProfileImg(string iconUrl) {
-		try {
-			WWW www = new WWW(iconUrl);
-			yield return www;
-			if(www.error == null){
-				icon.mainTexture = (Texture)www.texture;
-			}
-			www.Dispose();
+		WWW www = new WWW(iconUrl);
+		yield return www;
+		if(www.error == null){
+			icon.mainTexture = www.texture;
 		}
-		finally{}
+		www.Dispose();
 		yield return new WaitForSeconds(0.1f);
 	}
 

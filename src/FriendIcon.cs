@@ -47,7 +47,7 @@ public class FriendIcon : MonoBehaviour {
 	IEnumerator load() {
 		WWW www = new WWW(imgUrl);
 		yield return www;
-		Img.mainTexture = (Texture)www.texture;
+		Img.mainTexture = www.texture;
 		www.Dispose();
 	}
 

@@ -491,7 +491,7 @@ public class GameManager : MonoBehaviour {
 				{
 					// While the snapped cell is already occupied, the shot is stepped back half a
 					// move and the cell is recomputed.
-					while(_grid.Get(new Index(idx.row, idx.col)) != null)
+					while(_grid.Get(idx) != null)
 					{
 						float _x = shooter.transform.localPosition.x - _dx / 2;
 						float _y = shooter.transform.localPosition.y - _dy / 2;
@@ -1553,7 +1553,7 @@ public class GameManager : MonoBehaviour {
 			
 		// Escape closes the top-most overlay first, in a fixed priority order, and pauses only
 		// when nothing is open.
-		if(Input.GetKeyDown((KeyCode.Escape)))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			if(isReview)
 			{
@@ -1646,8 +1646,7 @@ public class GameManager : MonoBehaviour {
 
 			if (Input.GetMouseButtonUp(0))
 			{
-				Finger f;
-				f = new Finger();
+				Finger f = new Finger();
 				f.x = Input.mousePosition.x;
 				f.y = Input.mousePosition.y;
 				HandleTouchMoved(f);
@@ -1656,8 +1655,7 @@ public class GameManager : MonoBehaviour {
 
 			if (Input.GetMouseButton(0))
 			{
-				Finger f;
-				f = new Finger();
+				Finger f = new Finger();
 				f.x = Input.mousePosition.x;
 				f.y = Input.mousePosition.y;
 				HandleTouchMoved(f);

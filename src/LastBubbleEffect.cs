@@ -51,7 +51,7 @@ public class LastBubbleEffect : MonoBehaviour {
 		AudioManager.Instance.Play(Vars.sound.getSnd("snd_chain"));
 		GameObject.Find("GameManager").SendMessage("getScore", gameObject, SendMessageOptions.DontRequireReceiver);
 
-		Destroy (base.gameObject);
+		Destroy (gameObject);
 	}
 
 	void OnCollisionEnter() {

@@ -416,9 +416,7 @@ public class MenuManager : MonoBehaviour
 	public int curTimeToInt ()
 	{
 		System.DateTime baseDate = new System.DateTime (2015, 7, 30, 8, 0, 0, System.DateTimeKind.Utc);
-		int curTime = (int)(System.DateTime.UtcNow - baseDate).TotalSeconds;
-
-		return curTime;
+		return (int)(System.DateTime.UtcNow - baseDate).TotalSeconds;
 	}
 
 	public string Convert_TimeText ()

@@ -142,8 +142,7 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 			StartCoroutine (loadImg (player.iconImageUrl));
 		} else {
 			int	iconRandNum = int.Parse ( player.playerId.Substring (player.playerId.Length-6, 6) ) % 23;
-			Texture _tex = (Texture)Resources.Load("icon/unknown_" + iconRandNum , typeof(Texture));
-			icon.mainTexture = _tex;	
+			icon.mainTexture = (Texture)Resources.Load("icon/unknown_" + iconRandNum , typeof(Texture));
 		}
 		playerName.text = player.name;
 		flag.spriteName = getCountryCode().ToLower() + "-hd";
@@ -151,7 +150,7 @@ public class Panel_BattleGameEnd : MonoBehaviour {
 	IEnumerator loadImg(string url) {
 		WWW www = new WWW(url);
 		yield return www;
-		icon.mainTexture = (Texture)www.texture;
+		icon.mainTexture = www.texture;
 		www.Dispose();
 	}
 

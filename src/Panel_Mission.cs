@@ -263,7 +263,7 @@ public class Panel_Mission : MonoBehaviour {
 		
 		// Fill is score over the star-3 threshold, e.g. 3000 out of 4000 gives 0.75; a star-3
 		// threshold of 0 would break this division.
-		starFill.fillAmount = (float)score/(float)starPoint_3;
+		starFill.fillAmount = (float)score/starPoint_3;
 	}
 	
 	public void addTimeBonus(){

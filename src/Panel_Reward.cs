@@ -53,7 +53,7 @@ public class Panel_Reward : MonoBehaviour {
 
 			// With fewer than 8 rows the list is not dragged, since everything already fits.
 			if(ids.Length < 9){
-				tmp.GetComponent<UIDragScrollView>().enabled =false;;
+				tmp.GetComponent<UIDragScrollView>().enabled =false;
 			}
 			
 			GPAchievement value = SA_Singleton<GooglePlayManager>.instance.GetAchievement( ids[i] );

@@ -238,7 +238,7 @@ public class Panel_Shop : MonoBehaviour {
 			}
 			fillHeartTime.enabled = true;
 			fillHeartTime.text = "+1 in " + getFillTime();
-			heartBar.fillAmount = (float)Vars.myHeart / (float)Vars.maxHeart;
+			heartBar.fillAmount = (float)Vars.myHeart / Vars.maxHeart;
 		}
 	}
 	
@@ -482,8 +482,7 @@ public class Panel_Shop : MonoBehaviour {
 	public int curTimeToInt() {
 		System.DateTime centuryBegin = new System.DateTime(2015, 7, 30, 8, 0, 0, System.DateTimeKind.Utc);	
 		System.TimeSpan timeSpan = System.DateTime.UtcNow - centuryBegin;
-		int curTime = (int)timeSpan.TotalSeconds;
-		return curTime;
+		return (int)timeSpan.TotalSeconds;
 	}
 	
 	public string Convert_TimeText() {

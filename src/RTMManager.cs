@@ -108,8 +108,6 @@ void OnRoomLeft(GP_RTM_Result package) {
 
 	void OnRoomUpdate(GP_RTM_Room room) {
 		
-		IEnumerator enumerator = room.participants.GetEnumerator();
-
 		if (room.status == GP_RTM_RoomStatus.ROOM_STATUS_ACTIVE) {
 
 			// isActive makes sendMyData run once per move into the active state. Any other status
@@ -119,9 +117,8 @@ void OnRoomLeft(GP_RTM_Result package) {
 			battlePanel.sendMyData();
 			Debug.Log("active");
 			isFindMatch = false;
-			while (enumerator.MoveNext())
+			foreach (GP_Participant p in room.participants)
 			{
-				GP_Participant p = (GP_Participant) enumerator.Current;
 				Debug.Log("player DisplayName : " + p.DisplayName);	
 				Debug.Log("player    id       : " + p.playerId);
 			}
@@ -154,11 +151,9 @@ void OnRoomLeft(GP_RTM_Result package) {
 	/// it the same way.
 	/// </summary>
 	void SendData(string str ) {
-		string message = str;
-		
 		System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
 		
-		byte[] data = textConverter.GetBytes(message);
+		byte[] data = textConverter.GetBytes(str);
 		
 		SA_Singleton<GooglePlayRTM>.instance.SendDataToAll(data, GP_RTM_PackageType.RELIABLE);
 	}

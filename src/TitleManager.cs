@@ -16,7 +16,7 @@ public class TitleManager : MonoBehaviour {
 		// are set up just once.
 		if( Vars.screenWid == 0 ){
 			Singleton<LoadVars>.Instance.Init();
-			GameObject soundSource = (GameObject)Instantiate (Resources.Load ("soundSource", typeof(GameObject))) as GameObject;
+			GameObject soundSource = (GameObject)Instantiate (Resources.Load ("soundSource", typeof(GameObject)));
 			soundSource.name = "soundSource";
 		}
 		all.enabled = false;
