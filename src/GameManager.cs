@@ -239,7 +239,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		// Types 41 to 45 are the bomb shots, and firing one uses up a bomb on the game UI.
-		if((int)shooter.type >= 41 && (int)shooter.type <= 45)
+		if(shooter.type >= Bubble.Type.BOMB_1 && shooter.type <= Bubble.Type.BOMB_5)
 		{
 			gameUI.useBomb();
 		}
@@ -250,10 +250,10 @@ public class GameManager : MonoBehaviour {
 		//isFire check
 		isFire = true;
 		isPark = false;
-		// The angle is in degrees and 0.0174532925 is pi/180. For example, at 90 degrees the shot
-		// has _dx = 0 and _dy = GameConfig.bubbleSpeed, moving straight up by that amount each FixedUpdate.
-		_dx = Mathf.Cos(_shootingAngle * 0.0174532925f) * GameConfig.bubbleSpeed;
-		_dy = Mathf.Sin(_shootingAngle * 0.0174532925f) * GameConfig.bubbleSpeed;
+		// The angle is in degrees. For example, at 90 degrees the shot has _dx = 0 and _dy =
+		// GameConfig.bubbleSpeed, moving straight up by that amount each FixedUpdate.
+		_dx = Mathf.Cos(_shootingAngle * Mathf.Deg2Rad) * GameConfig.bubbleSpeed;
+		_dy = Mathf.Sin(_shootingAngle * Mathf.Deg2Rad) * GameConfig.bubbleSpeed;
 		gameUI.itemEnabled = false;
 		// Item use is locked until resetShooter sets itemEnabled again once the shot has fully
 		// resolved.
@@ -487,7 +487,7 @@ public class GameManager : MonoBehaviour {
 					shooter.GetComponent<UISprite>().alpha = 0;
 					bling(idx);
 				}
-				else if((int)shooter.type < 9)
+				else if(shooter.type <= Bubble.Type.Color8)
 				{
 					// While the snapped cell is already occupied, the shot is stepped back half a
 					// move and the cell is recomputed.
@@ -1064,7 +1064,7 @@ public class GameManager : MonoBehaviour {
 	private void getScore(GameObject obj)
 	{
 		// Only types 0 to 8, the plain colours, count toward the popped-bubble achievement total.
-		if((int)obj.GetComponent<Bubble>().type <= 8)
+		if(obj.GetComponent<Bubble>().type <= Bubble.Type.Color8)
 		{
 			totalPopBubbles++;
 		}
